@@ -1,0 +1,130 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Section menu: toggles the section list and the jxdg panel, highlights the chosen entry and
+/// forwards section changes to pmgr.
+/// </summary>
+public class sfqmenu : MonoBehaviour
+{
+    [SerializeField]
+    sfqPlaygamemgr pmgr;
+    [SerializeField]
+    GameObject imgemp4;
+    [SerializeField]
+    GameObject mp4showbtn;
+    [SerializeField]
+    GameObject list;
+    Transform[] btnlist;
+    Text[] btntextlist;
+    [SerializeField]
+    Color[] color;
+    [SerializeField]
+    Sprite[] sp;
+
+    //jxdg
+    [SerializeField]
+    GameObject jxdglift;
+
+    private static int lva;
+
+    private void Start()
+    {
+        // Without a video URL both video controls are hidden.
+        if (RENRITIA.Common.Default_C.vediourl.Length <= 0)
+        {
+            imgemp4.SetActive(false);
+            mp4showbtn.SetActive(false);
+        }
+        // Each list child must have a child named "Text" holding a Text component.
+        btnlist = new Transform[list.transform.childCount];
+        btntextlist = new Text[list.transform.childCount];
+        for (int num = 0; num < list.transform.childCount; num++)
+        {
+            btnlist[num] = list.transform.GetChild(num).transform;
+            btntextlist[num] = list.transform.GetChild(num).Find("Text").GetComponent<Text>();
+        }
+    }
+
+    public void show()
+    {
+        jxdglift.SetActive(false);
+        if (list.activeSelf)
+        {
+            list.SetActive(false);
+        }
+        else
+        {
+            list.SetActive(true);
+        }
+    }
+
+    public void setlistactiv()
+    {
+        list.SetActive(false);
+    }
+
+    /// <summary>
+    /// A negative index only closes the list; otherwise a must be a valid child index of list.
+    /// </summary>
+    public void settextcolor(int a)
+    {
+        pmgr.GetComponent<AudioSource>().Stop();
+        Debug.Log(a);
+        if (a < 0)
+        {
+            list.SetActive(false);
+        }
+        else
+        {
+            resetcolor();
+            btntextlist[a].GetComponent<Graphic>().color = color[1];
+            btnlist[a].GetComponent<Image>().sprite = sp[1];
+        }
+    }
+
+    private void resetcolor()
+    {
+        for (int num = 0; num < btntextlist.Length; num++)
+        {
+            Debug.Log("color:" + num);
+            btntextlist[num].GetComponent<Graphic>().color = color[0];
+            btnlist[num].GetComponent<Image>().sprite = sp[0];
+        }
+    }
+
+    /// <summary>
+    /// With no video the video section is skipped, so entry 2 opens section 3.
+    /// </summary>
+    public void nextbtn(int num)
+    {
+        if (num == 2)
+        {
+            if (RENRITIA.Common.Default_C.vediourl.Length <= 0)
+            {
+                pmgr.lvshow(num + 1);
+            }
+            else
+            {
+                pmgr.lvshow(num);
+            }
+        }
+        else
+        {
+            pmgr.lvshow(num);
+        }
+    }
+    //jxdg
+    public void jxdg()
+    {
+        list.SetActive(false);
+        if (jxdglift.activeSelf)
+        {
+            jxdglift.SetActive(false);
+        }
+        else
+        {
+            jxdglift.SetActive(true);
+        }
+    }
+}
