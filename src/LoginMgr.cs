@@ -86,10 +86,9 @@ public class LoginMgr : MonoBehaviour
     {
         lg.SetActive(false);
         wj.SetActive(false);
-        // These lookups fail if the objects at these hierarchy paths are renamed or already
-        // inactive, because Find skips inactive objects.
-        GameObject.Find("MainCanvas/Panel/BTN/Login").SetActive(false);
-        GameObject.Find("MainCanvas/Panel/BTN/Reset").SetActive(false);
+        // Looked up under this object, since GameObject.Find skips them once they are inactive.
+        transform.Find("Login").gameObject.SetActive(false);
+        transform.Find("Reset").gameObject.SetActive(false);
         wechat.SetActive(false);
     }
 

@@ -202,6 +202,9 @@ public class UILogin : MonoBehaviour {
     public void OnLoginRequest(string uname,string upsd)
     {
         Debug.Log(uname);
+        // The reply stores what the fields hold, so they hold the stored sign-in too.
+        usname.text = uname;
+        psword.text = upsd;
         HTTPRequest request = new HTTPRequest(new Uri(Default_C.url + "index.php/Caldalia/Oauth/token"), HTTPMethods.Post, OnRequestFinished);
         request.AddField("grant_type", "password");
         request.AddField("client_id", "testclient");
@@ -492,13 +495,15 @@ public class UILogin : MonoBehaviour {
 		lhs.RefreshCells ();
 		
 		lhs.totalCount = RENRITIA.Common.UserData.jsondata.Length;
+		// Looked up under the active list, since GameObject.Find skips them once they are hidden.
+		Transform userlist = GameObject.Find ("MainCanvas/Panel/UserList").transform;
 		if (lhs.totalCount == 0) {
-			GameObject.Find ("MainCanvas/Panel/UserList/Tips").SetActive (true);
+			userlist.Find ("Tips").gameObject.SetActive (true);
 		} else {
-			GameObject.Find ("MainCanvas/Panel/UserList/Tips").SetActive (false);
+			userlist.Find ("Tips").gameObject.SetActive (false);
 		}
 		if (lhs.totalCount > 2) {
-			GameObject.Find ("MainCanvas/Panel/UserList/Btnlist/Button").SetActive (false);
+			userlist.Find ("Btnlist/Button").gameObject.SetActive (false);
 		}
 		
 		CustomEventObj loadevt = new CustomEventObj (CustomEventObj.Loading);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using RENRITIA.Const;
 using RENRITIA.Common;
 using RENRITIA.UILogic;
 using UnityEngine.SceneManagement;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using RENRITIA.Common;
-using DA_Assets.FCU;
 
 /// <summary>
 /// Drives one song screen: plays the fast or slow backing clip on the AudioSource of gmgr, records

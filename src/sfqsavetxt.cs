@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniJSON;
 using UnityEngine.UI;
 
 public class sfqsavetxt : MonoBehaviour

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using RENRITIA.Framwork;
-using RENRITIA.Frame;
 
 namespace UILogic
 {

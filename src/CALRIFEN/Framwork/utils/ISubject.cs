@@ -1,0 +1,15 @@
+namespace CALRIFEN.Framwork.utils
+{
+    /// <summary>
+    /// Something listeners can be added to and removed from by message type and phase, and that
+    /// notifies them.
+    /// </summary>
+    public interface ISubject
+    {
+        void add(string type, Listener listener, uint phase = 3);
+
+        void remove(string type, Listener listener, uint phase = 3);
+
+        void notify(Message message);
+    }
+}

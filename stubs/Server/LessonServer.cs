@@ -1,0 +1,321 @@
+// Stands in for the lesson server the app posts to (accounts, verification codes, kids, trend posts).
+// Everything is kept in memory; this is a plain stand-in, not the real service.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Web;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public sealed class LessonServer : IDisposable
+    {
+        private sealed class Account
+        {
+            public string Tel;
+            public string Password;
+            public string OpenId;
+            public List<JObject> Kids = new List<JObject>();
+        }
+
+        private readonly object gate = new object();
+        private readonly HttpListener listener = new HttpListener();
+        private readonly List<Account> accounts = new List<Account>();
+        private readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
+        private readonly Dictionary<string, string> codes = new Dictionary<string, string>();
+        private readonly Dictionary<string, List<Dictionary<string, string>>> posts =
+            new Dictionary<string, List<Dictionary<string, string>>>();
+        private readonly Random random = new Random();
+        private int nextKid = 1;
+
+        public string Url { get; private set; }
+
+        private LessonServer()
+        {
+            Account seeded = new Account { Tel = "13800000000", Password = "123456" };
+            AddKid(seeded, "小明", "1", "1420070400");
+            AddKid(seeded, "小红", "2", "1451606400");
+            accounts.Add(seeded);
+        }
+
+        public static LessonServer Start()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            LessonServer server = new LessonServer();
+            server.Url = "http://127.0.0.1:" + port + "/";
+            server.listener.Prefixes.Add(server.Url);
+            server.listener.Start();
+            Thread thread = new Thread(server.Loop) { IsBackground = true, Name = "LessonServer" };
+            thread.Start();
+            return server;
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        public string LastCode(string tel)
+        {
+            lock (gate)
+            {
+                string code;
+                return tel != null && codes.TryGetValue(tel, out code) ? code : null;
+            }
+        }
+
+        public List<Dictionary<string, string>> Posts(string path)
+        {
+            lock (gate)
+            {
+                List<Dictionary<string, string>> list;
+                if (!posts.TryGetValue(path, out list))
+                {
+                    return new List<Dictionary<string, string>>();
+                }
+                return list.Select(fields => new Dictionary<string, string>(fields)).ToList();
+            }
+        }
+
+        public List<string> KidNames(string tel)
+        {
+            lock (gate)
+            {
+                Account account = accounts.Find(a => a.Tel != null && a.Tel == tel);
+                return account == null ? new List<string>() : account.Kids.ConvertAll(kid => (string)kid["name"]);
+            }
+        }
+
+        private void Loop()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ => Serve(context));
+            }
+        }
+
+        private void Serve(HttpListenerContext context)
+        {
+            HttpListenerResponse response = context.Response;
+            try
+            {
+                string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                NameValueCollection parsed = HttpUtility.ParseQueryString(body, Encoding.UTF8);
+                Dictionary<string, string> fields = new Dictionary<string, string>();
+                foreach (string key in parsed.AllKeys)
+                {
+                    if (key != null)
+                    {
+                        fields[key] = parsed[key];
+                    }
+                }
+                string path = context.Request.Url.AbsolutePath.TrimStart('/');
+
+                JToken reply;
+                lock (gate)
+                {
+                    if (!posts.ContainsKey(path))
+                    {
+                        posts[path] = new List<Dictionary<string, string>>();
+                    }
+                    posts[path].Add(fields);
+                    reply = Handle(path, fields);
+                }
+
+                if (reply == null)
+                {
+                    response.StatusCode = 404;
+                }
+                else
+                {
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
+                    response.StatusCode = 200;
+                    response.ContentType = "application/json; charset=utf-8";
+                    response.ContentLength64 = bytes.Length;
+                    response.OutputStream.Write(bytes, 0, bytes.Length);
+                }
+                response.Close();
+            }
+            catch (Exception e)
+            {
+                // A dropped connection or a stopped listener; the request is abandoned.
+                Console.WriteLine("[server] " + e.Message);
+                response.Abort();
+            }
+        }
+
+        // Called under the lock; returns the reply, or null for an unknown path.
+        private JToken Handle(string path, Dictionary<string, string> f)
+        {
+            Account account;
+            tokens.TryGetValue(Get(f, "access_token") ?? "", out account);
+            switch (path)
+            {
+                case "index.php/Caldalia/Oauth/token":
+                {
+                    Account match = accounts.Find(a => a.Tel != null && a.Tel == Get(f, "username")
+                        && a.Password == Get(f, "password"));
+                    return match == null
+                        ? Reply(1, "用户名或者密码错误")
+                        : Reply(0, "登录成功", "access_token", NewToken(match));
+                }
+                case "index.php/Caldalia/User/wxLogin":
+                {
+                    string openid = Get(f, "openid");
+                    if (string.IsNullOrEmpty(openid))
+                    {
+                        return Reply(1, "openid为空");
+                    }
+                    Account match = accounts.Find(a => a.OpenId == openid);
+                    if (match == null)
+                    {
+                        match = new Account { OpenId = openid }; // a guest: no phone yet
+                        accounts.Add(match);
+                    }
+                    JObject reply = Reply(0, "登录成功", "access_token", NewToken(match));
+                    reply["is_guest"] = match.Tel == null ? 1 : 0;
+                    return reply;
+                }
+                case "index.php/Caldalia/Sms/getVcode":
+                {
+                    string tel = Get(f, "tel");
+                    if (string.IsNullOrEmpty(tel))
+                    {
+                        return Reply(1, "手机号为空");
+                    }
+                    string code = random.Next(1000, 10000).ToString();
+                    codes[tel] = code;
+                    Console.WriteLine("[sms] " + tel + ": " + code);
+                    return Reply(0, "验证码已发送");
+                }
+                case "index.php/Caldalia/User/bindTel":
+                {
+                    string tel = Get(f, "username");
+                    if (account == null)
+                    {
+                        return Reply(1, "token无效");
+                    }
+                    if (!CodeMatches(tel, Get(f, "vcode")))
+                    {
+                        return Reply(1, "验证码错误");
+                    }
+                    Account owner = accounts.Find(a => a.Tel == tel);
+                    if (owner != null && owner != account)
+                    {
+                        // The phone already has an account: the WeChat login moves over to it.
+                        owner.OpenId = account.OpenId;
+                        owner.Password = Get(f, "password");
+                        account.OpenId = null;
+                        tokens[Get(f, "access_token")] = owner;
+                    }
+                    else
+                    {
+                        account.Tel = tel;
+                        account.Password = Get(f, "password");
+                    }
+                    return Reply(0, "绑定成功");
+                }
+                case "index.php/Caldalia/User/resetPassword":
+                {
+                    string tel = Get(f, "username");
+                    Account owner = accounts.Find(a => a.Tel != null && a.Tel == tel);
+                    if (!CodeMatches(tel, Get(f, "vcode")))
+                    {
+                        return Reply(1, "验证码错误");
+                    }
+                    if (owner == null)
+                    {
+                        return Reply(1, "用户不存在");
+                    }
+                    owner.Password = Get(f, "new_password");
+                    return Reply(0, "密码已重置");
+                }
+                case "index.php/Caldalia/Kid/newKid":
+                {
+                    if (account == null)
+                    {
+                        return Reply(1, "token无效");
+                    }
+                    if (string.IsNullOrEmpty(Get(f, "name")))
+                    {
+                        return Reply(1, "名字为空");
+                    }
+                    AddKid(account, Get(f, "name"), Get(f, "sex") ?? "1", Get(f, "birthday") ?? "0");
+                    return Reply(0, "添加成功");
+                }
+                case "index.php/Caldalia/Kid/kidLst":
+                    // A bare array: the app reads it as JsonData[].
+                    return account == null ? new JArray() : new JArray(account.Kids.Select(kid => kid.DeepClone()));
+                case "index.php/Dmkid/Trend/post":
+                    return Reply(0, "ok");
+                default:
+                    return null;
+            }
+        }
+
+        private void AddKid(Account account, string name, string sex, string birthday)
+        {
+            account.Kids.Add(new JObject
+            {
+                ["kid"] = (nextKid++).ToString(),
+                ["name"] = name,
+                ["sex"] = sex,
+                ["birthday"] = birthday,
+                ["avartar_url"] = ""
+            });
+        }
+
+        private bool CodeMatches(string tel, string vcode)
+        {
+            string code;
+            return tel != null && vcode != null && codes.TryGetValue(tel, out code) && code == vcode;
+        }
+
+        private string NewToken(Account account)
+        {
+            byte[] bytes = RandomNumberGenerator.GetBytes(16);
+            string token = Convert.ToHexString(bytes).ToLowerInvariant();
+            tokens[token] = account;
+            return token;
+        }
+
+        private static string Get(Dictionary<string, string> fields, string key)
+        {
+            string value;
+            return fields.TryGetValue(key, out value) ? value : null;
+        }
+
+        private static JObject Reply(int code, string msg, string key = null, string value = null)
+        {
+            JObject reply = new JObject();
+            reply["code"] = code;
+            reply["msg"] = msg;
+            if (key != null)
+            {
+                reply[key] = value;
+            }
+            return reply;
+        }
+    }
+}

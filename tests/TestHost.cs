@@ -1,0 +1,85 @@
+using System;
+using System.Globalization;
+using System.IO;
+using Example;
+using RENRITIA.Common;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    [CollectionDefinition("engine", DisableParallelization = true)]
+    public class EngineCollection { }
+
+    /// <summary>The shared set-up: a reset engine on fresh temporary paths, the example's scenes,
+    /// the lesson server stand-in when a test needs it, and the start's own command handler.</summary>
+    public static class TestHost
+    {
+        static Server.LessonServer server;
+
+        public static string Persistent { get; private set; }
+
+        public static void Reset()
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
+            string root = Path.Combine(Path.GetTempPath(), "lessons-tests", Guid.NewGuid().ToString("N"));
+            Persistent = Path.Combine(root, "persistent");
+            Scenes.Register();
+            Engine.Reset(Path.Combine(root, "Assets"), Persistent);
+            typeof(Default_C).TypeInitializer.Invoke(null, null);
+            typeof(UserData).TypeInitializer.Invoke(null, null);
+        }
+
+        /// <summary>A fresh lesson server stand-in, pointed at by Default_C.url.</summary>
+        public static Server.LessonServer Server()
+        {
+            server?.Dispose();
+            server = global::Server.LessonServer.Start();
+            Default_C.url = server.Url;
+            return server;
+        }
+
+        /// <summary>Keeps the stored prefs and files but starts over, as a second start does.</summary>
+        public static void Restart(string scene)
+        {
+            Engine.Reset(Application.dataPath, Persistent);
+            string url = Default_C.url;
+            typeof(Default_C).TypeInitializer.Invoke(null, null);
+            Default_C.url = url;
+            Load(scene);
+        }
+
+        public static void Load(string scene)
+        {
+            SceneManager.LoadScene(scene);
+            Engine.Frame();
+            Engine.Frame();
+        }
+
+        /// <summary>Runs frames of 1/45 s for that much game time, without waiting.</summary>
+        public static void Advance(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (Time.time < end - 0.0001f)
+            {
+                Engine.Frame();
+            }
+        }
+
+        public static string Do(params string[] commands)
+        {
+            var output = new StringWriter();
+            foreach (string command in commands)
+            {
+                Host.Execute(command, output);
+            }
+            return output.ToString();
+        }
+
+        public static string Show(string path = null)
+        {
+            return Do(path == null ? "show" : "show " + path);
+        }
+    }
+}
