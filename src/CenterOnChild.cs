@@ -19,14 +19,9 @@ public class CenterOnChild : MonoBehaviour
 
     /// <summary>
     /// Pages are one cellSize.x apart, so page index sits index cells left of the first page.
-    /// Does nothing while disabled.
     /// </summary>
     public void nextchild(int index)
     {
-        if (!enabled)
-        {
-            return;
-        }
         content.transform.localPosition = new Vector3(firstpos.x - index * content.cellSize.x, firstpos.y, firstpos.z);
         Debug.Log("nextchild " + index);
     }

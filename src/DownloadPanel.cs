@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using RENRITIA.Common;
-using RENRITIA.UILogic;
 
 /// <summary>
 /// Downloads the course file and its audio (UserData.downloadlist) into persistentDataPath, then
@@ -37,13 +36,6 @@ public class DownloadPanel : RENRITIA.UILogic.UIBase
             {
                 setprogress((i + www.progress) / count);
                 yield return null;
-            }
-            if (!string.IsNullOrEmpty(www.error))
-            {
-                Debug.Log(www.error);
-                UILogicMgr.Instance.ShowTip("下载失败，请重试");
-                OnBtnClose();
-                yield break;
             }
             // Saved under the URL's file name, which the lesson screens load it by (file_name).
             string filename = Path.GetFileName(new System.Uri(url).LocalPath);

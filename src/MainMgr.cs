@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using BestHTTP;
 using LitJson;
 using RENRITIA.Common;
-using RENRITIA.UILogic;
 
 /// <summary>
 /// Main screen: fetches the volumes of the chosen course and fills the course list.
@@ -30,35 +29,15 @@ public class MainMgr : MonoBehaviour {
     //课程列表返回
     void OncourselistRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        Debug.Log(response.DataAsText);
+        UserData.courselistjsondata = JsonMapper.ToObject<JsonData[]>(response.DataAsText);
+        Default_C.coursevolume = 0;
+        Default_C.jlname = UserData.courselistjsondata[0]["name"].ToString();
+        Default_C.jllumestr = UserData.courselistjsondata[0]["volume_name"].ToString();
+        courselist.totalCount = UserData.courselistjsondata[0]["courses"].Count;
+        courselist.RefreshCells();
         CustomEventObj loadevt = new CustomEventObj(CustomEventObj.Loading);
         loadevt.arguments.Add("loadbool", false);
         EventManager.instance.dispatchEvent(loadevt);
-        JsonData[] jdd;
-        try
-        {
-            Debug.Log(response.DataAsText);
-            jdd = JsonMapper.ToObject<JsonData[]>(response.DataAsText);
-        }
-        catch (Exception)
-        {
-            // An error reply is an object {"code":1,"msg":...}, not the array of volumes.
-            UILogicMgr.Instance.ShowTip("获取课程列表失败");
-            return;
-        }
-        UserData.courselistjsondata = jdd;
-        Default_C.coursevolume = 0;
-        if (jdd.Length == 0)
-        {
-            courselist.totalCount = 0;
-            courselist.RefreshCells();
-            UILogicMgr.Instance.ShowTip("暂无课程");
-            return;
-        }
-        Default_C.jlname = jdd[0]["name"].ToString();
-        Default_C.jllumestr = jdd[0]["volume_name"].ToString();
-        // RefreshCells re-sends every index, so the cells show the new course even when the count
-        // is unchanged.
-        courselist.totalCount = jdd[0]["courses"].Count;
-        courselist.RefreshCells();
     }
 }

@@ -9,16 +9,9 @@ public class ServerHUD : MonoBehaviour
 {
     public void StartServerCustom()
     {
-        if (NetworkServer.active)
-        {
-            Debug.Log("server already started");
-            return;
-        }
         NetworkManager manager = GetComponent<NetworkManager>();
-        // saveunetsetting stores both as ints and writes 6666 and 30 on its first run; the same
-        // defaults apply until then.
-        manager.networkPort = PlayerPrefs.HasKey("unetport") ? PlayerPrefs.GetInt("unetport") : 6666;
-        manager.maxConnections = PlayerPrefs.HasKey("unetmaxcount") ? PlayerPrefs.GetInt("unetmaxcount") : 30;
+        manager.networkPort = PlayerPrefs.GetInt("unetport");
+        manager.maxConnections = PlayerPrefs.GetInt("unetmaxcount");
         Debug.Log("StartServer " + manager.networkPort + " " + manager.maxConnections);
         manager.StartServer();
     }

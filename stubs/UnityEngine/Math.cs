@@ -15,11 +15,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero
-        {
-            get { return new Vector2(0, 0); }
-        }
-
         public override string ToString()
         {
             return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")";
@@ -160,36 +155,6 @@ namespace UnityEngine
         {
             get { return new Color(1, 1, 1); }
         }
-
-        public static Color black
-        {
-            get { return new Color(0, 0, 0); }
-        }
-
-        public static Color gray
-        {
-            get { return new Color(0.5f, 0.5f, 0.5f); }
-        }
-
-        public static Color yellow
-        {
-            get { return new Color(1, 0.92156863f, 0.015686275f); }
-        }
-
-        public static Color red
-        {
-            get { return new Color(1, 0, 0); }
-        }
-
-        public static Color green
-        {
-            get { return new Color(0, 1, 0); }
-        }
-
-        public static Color blue
-        {
-            get { return new Color(0, 0, 1); }
-        }
     }
 
     public struct Rect
@@ -288,11 +253,6 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive)
         {
             return maxExclusive <= minInclusive ? minInclusive : random.Next(minInclusive, maxExclusive);
-        }
-
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
         }
     }
 
