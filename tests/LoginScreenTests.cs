@@ -30,6 +30,25 @@ namespace Tests
             Assert.Equal(1, ES2.Load<int>("userinfo.txt?tag=oneapp"));
             Assert.Equal(string.Empty, ES2.Load<string>("userinfo.txt?tag=password"));
             Assert.True(File.Exists(Path.Combine(TestHost.Persistent, "userinfo.txt")));
+
+            TestHost.Do("key k");
+            Assert.Contains("MainCanvas/Panel/LoginForm/Username [13800000000]", TestHost.Show());
+        }
+
+        [Fact]
+        public void SwitchingUserFromAnotherScreenOpensOnTheUserList()
+        {
+            PlayerPrefs.SetString("type", "Login");
+            Default_C.OneLogin = true;
+            Default_C.swapuser = true;
+            UserData.jsondata = LitJson.JsonMapper.ToObject<LitJson.JsonData[]>("[{\"kid\":\"7\",\"name\":\"小明\"}]");
+            TestHost.Load("Login");
+            TestHost.Advance(0.4f);
+
+            string shown = TestHost.Show("MainCanvas/Panel");
+            Assert.Contains("UserList/List/Content/Cell0/Name \"小明\"", shown);
+            Assert.DoesNotContain("LoginForm", shown);
+            Assert.DoesNotContain("OnePanel", TestHost.Show());
         }
 
         [Fact]

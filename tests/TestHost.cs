@@ -27,8 +27,18 @@ namespace Tests
             Persistent = Path.Combine(root, "persistent");
             Scenes.Register();
             Engine.Reset(Path.Combine(root, "Assets"), Persistent);
-            typeof(Default_C).TypeInitializer.Invoke(null, null);
-            typeof(UserData).TypeInitializer.Invoke(null, null);
+            ResetStatics(typeof(Default_C));
+            ResetStatics(typeof(UserData));
+        }
+
+        /// <summary>Gives a class's static fields their starting values again.</summary>
+        static void ResetStatics(Type type)
+        {
+            foreach (var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
+            {
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            }
+            type.TypeInitializer.Invoke(null, null);
         }
 
         /// <summary>A fresh lesson server stand-in, pointed at by Default_C.url.</summary>
@@ -45,7 +55,7 @@ namespace Tests
         {
             Engine.Reset(Application.dataPath, Persistent);
             string url = Default_C.url;
-            typeof(Default_C).TypeInitializer.Invoke(null, null);
+            ResetStatics(typeof(Default_C));
             Default_C.url = url;
             Load(scene);
         }
