@@ -36,6 +36,7 @@ namespace Tests
         {
             SignIn(string.Empty);
             Assert.Equal("用户名或者密码不能为空", Tip());
+            Assert.Equal("login_tips", GameObject.Find("MainCanvas/Panel/Tips").GetComponent<Animator>().state);
             SignIn("654321");
             Assert.Equal("用户名或者密码错误", Tip());
 

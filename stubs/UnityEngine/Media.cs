@@ -613,12 +613,6 @@ namespace UnityEngine
         {
             bools[name] = value;
         }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
-        }
     }
 
     /// <summary>Bounds centred on the object's position; the scene sets the size.</summary>
