@@ -9,10 +9,8 @@ namespace UnityEngine.UI
     {
         public int totalCount;
 
-        [SerializeField]
         public GameObject cellTemplate;
 
-        [SerializeField]
         public Transform content;
 
         readonly List<GameObject> cells = new List<GameObject>();
