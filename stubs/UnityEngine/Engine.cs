@@ -766,12 +766,6 @@ namespace UnityEngine
         {
             Set(key, value);
         }
-
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
-        }
     }
 
     public static class JsonUtility

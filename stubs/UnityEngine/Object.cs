@@ -317,8 +317,6 @@ namespace UnityEngine
             set { gameObjectValue.name = value; }
         }
 
-        public string tag { get; set; }
-
         public T GetComponent<T>()
         {
             return gameObjectValue.GetComponent<T>();
@@ -400,24 +398,9 @@ namespace UnityEngine
             Engine.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            Engine.coroutines.RemoveAll(c => c.owner == this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, due = Time.time + time });
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -435,8 +418,6 @@ namespace UnityEngine
             get { return localRotation; }
             set { localRotation = value; }
         }
-
-        public Vector3 eulerAngles { get; set; }
 
         public Vector3 position
         {
@@ -490,20 +471,6 @@ namespace UnityEngine
             {
                 Engine.HierarchyActiveChanged(gameObject, !was);
             }
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (parentValue != null)
-            {
-                parentValue.children.Remove(this);
-                parentValue.children.Add(this);
-            }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentValue == null ? 0 : parentValue.children.IndexOf(this);
         }
 
         /// <summary>Looks at the children (inactive too) by name, or by a path of names.</summary>
