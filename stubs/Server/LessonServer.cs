@@ -38,6 +38,13 @@ namespace Server
 
         public string Url { get; private set; }
 
+        /// <summary>The files the server hands out under "files/" (course files, audio, covers,
+        /// avatars): stubs/Server/files, copied beside the build.</summary>
+        public static string FilesDir
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "files"); }
+        }
+
         private LessonServer()
         {
             Account seeded = new Account { Tel = "13800000000", Password = "123456" };
@@ -130,7 +137,12 @@ namespace Server
                         fields[key] = parsed[key];
                     }
                 }
-                string path = context.Request.Url.AbsolutePath.TrimStart('/');
+                string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
+                if (path.StartsWith("files/", StringComparison.Ordinal))
+                {
+                    ServeFile(path.Substring(6), response);
+                    return;
+                }
 
                 JToken reply;
                 lock (gate)
@@ -163,6 +175,23 @@ namespace Server
                 Console.WriteLine("[server] " + e.Message);
                 response.Abort();
             }
+        }
+
+        private static void ServeFile(string name, HttpListenerResponse response)
+        {
+            string file = Path.Combine(FilesDir, Path.GetFileName(name));
+            if (!File.Exists(file))
+            {
+                response.StatusCode = 404;
+            }
+            else
+            {
+                byte[] bytes = File.ReadAllBytes(file);
+                response.StatusCode = 200;
+                response.ContentLength64 = bytes.Length;
+                response.OutputStream.Write(bytes, 0, bytes.Length);
+            }
+            response.Close();
         }
 
         // Called under the lock; returns the reply, or null for an unknown path.
