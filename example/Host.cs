@@ -134,6 +134,7 @@ namespace Example
             Text text = go.GetComponent<Text>();
             InputField input = go.GetComponent<InputField>();
             Toggle toggle = go.GetComponent<Toggle>();
+            Image image = go.GetComponent<Image>();
             if (text != null && text.enabled)
             {
                 shown += " \"" + text.text + "\"";
@@ -145,6 +146,10 @@ namespace Example
             if (toggle != null)
             {
                 shown += toggle.isOn ? " (on)" : " (off)";
+            }
+            if (image != null && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name))
+            {
+                shown += " <" + image.sprite.name + ">";
             }
             output.WriteLine(path + shown);
             foreach (Transform child in go.transform)

@@ -13,7 +13,7 @@ namespace Example
     {
         public static void Main(string[] args)
         {
-            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
             Console.OutputEncoding = System.Text.Encoding.UTF8;
             string assets = Path.Combine(Host.ProjectDir(), "Assets");
             string persistent = Path.GetFullPath("persistent");

@@ -22,13 +22,14 @@ namespace Tests
 
         public static void Reset()
         {
-            CultureInfo.CurrentCulture = new CultureInfo("zh-CN");
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
             string root = Path.Combine(Path.GetTempPath(), "lessons-tests", Guid.NewGuid().ToString("N"));
             Persistent = Path.Combine(root, "persistent");
             Scenes.Register();
             Engine.Reset(Path.Combine(root, "Assets"), Persistent);
             ResetStatics(typeof(Default_C));
             ResetStatics(typeof(UserData));
+            ResetStatics(typeof(Global));
         }
 
         /// <summary>Gives a class's static fields their starting values again.</summary>
@@ -38,7 +39,7 @@ namespace Tests
             {
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             }
-            type.TypeInitializer.Invoke(null, null);
+            type.TypeInitializer?.Invoke(null, null);
         }
 
         /// <summary>A fresh lesson server stand-in, pointed at by Default_C.url.</summary>

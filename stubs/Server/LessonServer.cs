@@ -1,5 +1,6 @@
-// Stands in for the lesson server the app posts to (accounts, verification codes, kids, trend posts).
-// Everything is kept in memory; this is a plain stand-in, not the real service.
+// Stands in for the lesson server the app posts to (accounts, verification codes, kids, trend posts,
+// the course catalogue) and the files it hands out. Everything is kept in memory; this is a plain
+// stand-in, not the real service. Paid courses answer locked unless a test's own call marks them bought.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -9,6 +10,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using Newtonsoft.Json;
@@ -33,8 +35,21 @@ namespace Server
         private readonly Dictionary<string, string> codes = new Dictionary<string, string>();
         private readonly Dictionary<string, List<Dictionary<string, string>>> posts =
             new Dictionary<string, List<Dictionary<string, string>>>();
+        private readonly Dictionary<string, List<Dictionary<string, byte[]>>> uploads =
+            new Dictionary<string, List<Dictionary<string, byte[]>>>();
+        private readonly Dictionary<string, byte[]> avatars = new Dictionary<string, byte[]>();
+        private readonly HashSet<string> bought = new HashSet<string>();
         private readonly Random random = new Random();
         private int nextKid = 1;
+
+        // The courses by ctid: its name and the prefix of its files; each has one volume of two
+        // lessons, the first free and the second paid.
+        private static readonly string[][] catalogue =
+        {
+            new[] { "1", "尤克里里", "ykll" },
+            new[] { "2", "非洲鼓", "fzg" },
+            new[] { "3", "手风琴", "sfq" }
+        };
 
         public string Url { get; private set; }
 
@@ -45,8 +60,9 @@ namespace Server
             get { return Path.Combine(AppContext.BaseDirectory, "files"); }
         }
 
-        private LessonServer()
+        private LessonServer(string url)
         {
+            Url = url;
             Account seeded = new Account { Tel = "13800000000", Password = "123456" };
             AddKid(seeded, "小明", "1", "1420070400");
             AddKid(seeded, "小红", "2", "1451606400");
@@ -60,8 +76,7 @@ namespace Server
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            LessonServer server = new LessonServer();
-            server.Url = "http://127.0.0.1:" + port + "/";
+            LessonServer server = new LessonServer("http://127.0.0.1:" + port + "/");
             server.listener.Prefixes.Add(server.Url);
             server.listener.Start();
             Thread thread = new Thread(server.Loop) { IsBackground = true, Name = "LessonServer" };
@@ -96,6 +111,25 @@ namespace Server
             }
         }
 
+        /// <summary>The files posted as multipart parts to path, by field name.</summary>
+        public List<Dictionary<string, byte[]>> Uploads(string path)
+        {
+            lock (gate)
+            {
+                List<Dictionary<string, byte[]>> list;
+                return uploads.TryGetValue(path, out list) ? new List<Dictionary<string, byte[]>>(list) : new List<Dictionary<string, byte[]>>();
+            }
+        }
+
+        /// <summary>A purchase made outside the app (the course's file name).</summary>
+        public void MarkBought(string fileName)
+        {
+            lock (gate)
+            {
+                bought.Add(fileName);
+            }
+        }
+
         public List<string> KidNames(string tel)
         {
             lock (gate)
@@ -127,20 +161,41 @@ namespace Server
             HttpListenerResponse response = context.Response;
             try
             {
-                string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                NameValueCollection parsed = HttpUtility.ParseQueryString(body, Encoding.UTF8);
+                MemoryStream raw = new MemoryStream();
+                context.Request.InputStream.CopyTo(raw);
                 Dictionary<string, string> fields = new Dictionary<string, string>();
-                foreach (string key in parsed.AllKeys)
+                Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+                Match boundary = Regex.Match(context.Request.ContentType ?? "", "multipart/form-data;.*boundary=\"?([^\";]+)");
+                if (boundary.Success)
                 {
-                    if (key != null)
+                    ParseMultipart(raw.ToArray(), boundary.Groups[1].Value, fields, files);
+                }
+                else
+                {
+                    NameValueCollection parsed = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(raw.ToArray()), Encoding.UTF8);
+                    foreach (string key in parsed.AllKeys)
                     {
-                        fields[key] = parsed[key];
+                        if (key != null)
+                        {
+                            fields[key] = parsed[key];
+                        }
                     }
                 }
                 string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
                 if (path.StartsWith("files/", StringComparison.Ordinal))
                 {
-                    ServeFile(path.Substring(6), response);
+                    string file = Path.Combine(FilesDir, Path.GetFileName(path));
+                    ServeFile(File.Exists(file) ? File.ReadAllBytes(file) : null, response);
+                    return;
+                }
+                if (path.StartsWith("avatars/", StringComparison.Ordinal))
+                {
+                    byte[] avatar;
+                    lock (gate)
+                    {
+                        avatars.TryGetValue(path, out avatar);
+                    }
+                    ServeFile(avatar, response);
                     return;
                 }
 
@@ -152,7 +207,12 @@ namespace Server
                         posts[path] = new List<Dictionary<string, string>>();
                     }
                     posts[path].Add(fields);
-                    reply = Handle(path, fields);
+                    if (!uploads.ContainsKey(path))
+                    {
+                        uploads[path] = new List<Dictionary<string, byte[]>>();
+                    }
+                    uploads[path].Add(files);
+                    reply = Handle(path, fields, files);
                 }
 
                 if (reply == null)
@@ -177,16 +237,37 @@ namespace Server
             }
         }
 
-        private static void ServeFile(string name, HttpListenerResponse response)
+        // Text parts become fields, parts with a file name become files.
+        private static void ParseMultipart(byte[] body, string boundary, Dictionary<string, string> fields, Dictionary<string, byte[]> files)
         {
-            string file = Path.Combine(FilesDir, Path.GetFileName(name));
-            if (!File.Exists(file))
+            foreach (string part in Encoding.Latin1.GetString(body).Split("--" + boundary))
+            {
+                int split = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                Match name = split < 0 ? Match.Empty : Regex.Match(part.Substring(0, split), "; name=\"?([^\";\r\n]+)");
+                if (!name.Success || part.Length < split + 6)
+                {
+                    continue;
+                }
+                byte[] value = Encoding.Latin1.GetBytes(part.Substring(split + 4, part.Length - split - 6));
+                if (part.Substring(0, split).Contains("filename"))
+                {
+                    files[name.Groups[1].Value] = value;
+                }
+                else
+                {
+                    fields[name.Groups[1].Value] = Encoding.UTF8.GetString(value);
+                }
+            }
+        }
+
+        private static void ServeFile(byte[] bytes, HttpListenerResponse response)
+        {
+            if (bytes == null)
             {
                 response.StatusCode = 404;
             }
             else
             {
-                byte[] bytes = File.ReadAllBytes(file);
                 response.StatusCode = 200;
                 response.ContentLength64 = bytes.Length;
                 response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -195,7 +276,7 @@ namespace Server
         }
 
         // Called under the lock; returns the reply, or null for an unknown path.
-        private JToken Handle(string path, Dictionary<string, string> f)
+        private JToken Handle(string path, Dictionary<string, string> f, Dictionary<string, byte[]> files)
         {
             Account account;
             tokens.TryGetValue(Get(f, "access_token") ?? "", out account);
@@ -293,7 +374,33 @@ namespace Server
                     AddKid(account, Get(f, "name"), Get(f, "sex") ?? "1", Get(f, "birthday") ?? "0");
                     return Reply(0, "添加成功");
                 }
+                case "index.php/Dmkid/Kid/editKid":
+                {
+                    JObject kid = account == null ? null : account.Kids.Find(k => (string)k["kid"] == Get(f, "kid"));
+                    if (kid == null)
+                    {
+                        return Reply(1, "孩子不存在");
+                    }
+                    kid["name"] = Get(f, "name");
+                    kid["sex"] = Get(f, "sex");
+                    kid["birthday"] = Get(f, "birthday");
+                    byte[] photo;
+                    if (files.TryGetValue("photo", out photo))
+                    {
+                        // A new address for each photo, as the app caches images by address.
+                        string avatar = "avatars/" + kid["kid"] + "-" + (avatars.Count + 1) + ".png";
+                        avatars[avatar] = photo;
+                        kid["avartar_url"] = Url + avatar;
+                    }
+                    return Reply(0, "修改成功");
+                }
+                case "index.php/Dmkid/Course/courseLst":
+                {
+                    string[] course = Array.Find(catalogue, c => c[0] == Get(f, "ctid"));
+                    return account == null || course == null ? new JArray() : new JArray(Volume(course));
+                }
                 case "index.php/Caldalia/Kid/kidLst":
+                case "index.php/Dmkid/Kid/kidLst":
                     // A bare array: the app reads it as JsonData[].
                     return account == null ? new JArray() : new JArray(account.Kids.Select(kid => kid.DeepClone()));
                 case "index.php/Dmkid/Trend/post":
@@ -301,6 +408,28 @@ namespace Server
                 default:
                     return null;
             }
+        }
+
+        private JObject Volume(string[] course)
+        {
+            JArray lessons = new JArray();
+            for (int n = 1; n <= 2; n++)
+            {
+                string prefix = course[2] + "volume1course" + n;
+                string[] audio = Directory.Exists(FilesDir) ? Directory.GetFiles(FilesDir, prefix + "*")
+                    .Select(Path.GetFileName).Where(name => name.EndsWith(".OGG") || name.EndsWith(".ogg") || name.EndsWith(".wav")).OrderBy(name => name).ToArray() : new string[0];
+                lessons.Add(new JObject
+                {
+                    ["course_name"] = "第" + n + "课",
+                    ["course_status"] = n == 1 ? 1 : bought.Contains(prefix + ".txt") ? 2 : 3,
+                    ["course_cover"] = Url + "files/blank.png",
+                    ["video_url"] = File.Exists(Path.Combine(FilesDir, prefix + ".mp4")) ? Url + "files/" + prefix + ".mp4" : "",
+                    ["file_name"] = prefix + ".txt",
+                    ["file_url"] = Url + "files/" + prefix + ".txt",
+                    ["audio_url"] = new JArray(audio.Select(name => Url + "files/" + name))
+                });
+            }
+            return new JObject { ["name"] = course[1], ["volume_name"] = "第一册", ["courses"] = lessons };
         }
 
         private void AddKid(Account account, string name, string sex, string birthday)
@@ -311,7 +440,7 @@ namespace Server
                 ["name"] = name,
                 ["sex"] = sex,
                 ["birthday"] = birthday,
-                ["avartar_url"] = ""
+                ["avartar_url"] = Url + "files/avatar.png"
             });
         }
 
