@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Networking: UnityWebRequest (a form post through HttpClient) and the
 // parts of UNet that the project's sync script uses: NetworkBehaviour with sync vars and dirty
 // bits, NetworkWriter/NetworkReader with UNet's packed uint32 encoding, NetworkServer and a
-// NetworkManager whose StartServer makes the server active. There is no transport: nothing is
-// sent to clients.
+// NetworkManager, kept across scene loads, whose StartServer makes the server active. There is no
+// transport: nothing is sent to clients.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -254,6 +254,20 @@ namespace UnityEngine.Networking
     {
         public int networkPort = 7777;
         public int maxConnections = 4;
+        static NetworkManager kept;
+
+        /// <summary>Kept across scene loads (dontDestroyOnLoad, on by default); one that a later
+        /// scene brings is destroyed, so the running one stays the only one.</summary>
+        void Awake()
+        {
+            if (kept != null && kept != this)
+            {
+                Destroy(gameObject);
+                return;
+            }
+            kept = this;
+            DontDestroyOnLoad(gameObject);
+        }
 
         /// <summary>Makes NetworkServer active; nothing listens on networkPort.</summary>
         public bool StartServer()
