@@ -32,14 +32,22 @@ namespace Tests
             ResetStatics(typeof(Global));
         }
 
-        /// <summary>Gives a class's static fields their starting values again.</summary>
+        static readonly System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object> starting =
+            new System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object>();
+
+        /// <summary>Gives a class's static fields their starting values again (the runtime runs a
+        /// type initializer once, so they are kept from the first reset; a list starts empty).</summary>
         static void ResetStatics(Type type)
         {
             foreach (var field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
             {
-                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                if (!starting.ContainsKey(field))
+                {
+                    starting[field] = field.GetValue(null);
+                }
+                object value = starting[field];
+                field.SetValue(null, value is System.Collections.IList list && !list.IsFixedSize ? Activator.CreateInstance(list.GetType()) : value);
             }
-            type.TypeInitializer?.Invoke(null, null);
         }
 
         /// <summary>A fresh lesson server stand-in, pointed at by Default_C.url.</summary>
