@@ -48,6 +48,9 @@ namespace Example
                     case "wait":
                         Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                         break;
+                    case "set":
+                        SetStatic(words[1], words.Length > 2 ? words[2] : string.Empty);
+                        break;
                     case "scene":
                         SceneManager.LoadScene(words[1]);
                         Engine.Frame();
@@ -105,6 +108,15 @@ namespace Example
                 return type == typeof(GameObject) ? go : (object)go.GetComponent(type);
             }
             return type == typeof(string) ? text : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Sets a static field of the project ("Global.classroomname gz"), as the parts of
+        /// the app that hand such values on would before a scene opens.</summary>
+        static void SetStatic(string name, string text)
+        {
+            int dot = name.LastIndexOf('.');
+            FieldInfo field = typeof(Global).Assembly.GetType(name.Substring(0, dot), true).GetField(name.Substring(dot + 1));
+            field.SetValue(null, Argument(text, field.FieldType));
         }
 
         /// <summary>Prints the active objects (under path) with what they display.</summary>

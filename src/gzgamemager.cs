@@ -294,9 +294,9 @@ public class gzgamemager : MonoBehaviour
         {
             if (!Sclistbool[(2 - i)])
             {
-                // Each removal shifts later pages down, so every RemoveAt index refers to the list
-                // after earlier removals.
-                newtempsc.RemoveAt(3 + i);
+                // Flag 2 - i gates page 5 - i (pages 3, 4 and 5: animation, songs, improvisation);
+                // going from the last page back, no removal shifts a page still to check.
+                newtempsc.RemoveAt(5 - i);
             }
         }
         Debug.Log("按钮数量" + newtempsc.Count);
@@ -407,11 +407,12 @@ public class gzgamemager : MonoBehaviour
         lrlist[1].SetActive(true);
         int leftindex = 0;
         int rightindex = SyllabusIntarr[listindex];
-        // Leaves leftindex at the count just before listindex, or 0 when listindex is 0. With
-        // {3,4,5} and listindex 2, leftindex is 4 and rightindex is 5, showing JX[4]..JX[8].
+        // JX holds every entry's pages back to back, so the offset adds up the counts before
+        // listindex. With {3,4,5} and listindex 2, leftindex is 7 and rightindex is 5, showing
+        // JX[7]..JX[11].
         for (int i = 0; i < listindex; i++)
         {
-            leftindex = SyllabusIntarr[(i)];
+            leftindex += SyllabusIntarr[(i)];
         }
         // Arrow checks use the position after the step. The index itself is not clamped, so bounds
         // rely on the hidden arrows.

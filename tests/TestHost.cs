@@ -31,6 +31,18 @@ namespace Tests
             ResetStatics(typeof(UserData));
         }
 
+        /// <summary>Reset, with the example's Assets folder as dataPath (its Resources clips).</summary>
+        public static void ResetWithExampleAssets()
+        {
+            Reset();
+            string dir = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "example", "Assets")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+            }
+            Engine.Reset(Path.Combine(dir, "example", "Assets"), Persistent);
+        }
+
         /// <summary>Gives a class's static fields their starting values again.</summary>
         static void ResetStatics(Type type)
         {
