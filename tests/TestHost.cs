@@ -32,6 +32,18 @@ namespace Tests
             ResetStatics(typeof(Global));
         }
 
+        /// <summary>Reset, with the example's Assets folder as dataPath (its Resources clips).</summary>
+        public static void ResetWithExampleAssets()
+        {
+            Reset();
+            string dir = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "example", "Assets")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+            }
+            Engine.Reset(Path.Combine(dir, "example", "Assets"), Persistent);
+        }
+
         static readonly System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object> starting =
             new System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object>();
 
