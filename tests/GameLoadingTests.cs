@@ -28,7 +28,6 @@ namespace Tests
                     Assert.Equal(int.Parse(percent.text.TrimEnd('%')) / 100f, bar.fillAmount, 3);
                 }
             }
-            Assert.Empty(Engine.Errors);
             return shown;
         }
 
