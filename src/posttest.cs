@@ -6,6 +6,8 @@ using UnityEngine.Networking;
 
 public class posttest : MonoBehaviour {
 
+    public string url = "https://staging.api.example/token.php";
+
     public  posttest()
     {
       
@@ -31,7 +33,7 @@ public class posttest : MonoBehaviour {
         form.AddField("username", "USERNAME_PLACEHOLDER");
         form.AddField("password", "PASSWORD_PLACEHOLDER");
 
-        UnityWebRequest www = UnityWebRequest.Post("https://staging.api.example/token.php", form);
+        UnityWebRequest www = UnityWebRequest.Post(url, form);
         // The coroutine resumes once the request finishes or fails.
         yield return www.Send();
 

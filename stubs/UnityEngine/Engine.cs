@@ -181,6 +181,16 @@ namespace UnityEngine
             Frame();
         }
 
+        /// <summary>Moves the mouse to a screen point and presses (down) or releases the left button,
+        /// for one frame.</summary>
+        public static void MouseButton(Vector3 position, bool down)
+        {
+            Input.mouse = position;
+            Input.leftChange = down ? 1 : -1;
+            Frame();
+            Input.leftChange = 0;
+        }
+
         /// <summary>Runs an action on the main thread in the next frame (for stand-ins whose work
         /// finishes on another thread).</summary>
         public static void Post(Action action)
@@ -620,9 +630,12 @@ namespace UnityEngine
 
     public static class Input
     {
+        internal static Vector3 mouse;
+        internal static int leftChange;
+
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return mouse; }
         }
 
         public static bool GetKeyDown(string name)
@@ -632,12 +645,12 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return button == 0 && leftChange > 0;
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return false;
+            return button == 0 && leftChange < 0;
         }
     }
 
@@ -770,7 +783,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
 
         public static T FromJson<T>(string json)
         {

@@ -216,11 +216,45 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>Nothing is rendered or has colliders here, so a ray hits nothing.</summary>
+        /// <summary>The nearest active collider whose box the ray enters from outside.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            float nearest = float.MaxValue;
+            foreach (GameObject go in Engine.objects.ToArray())
+            {
+                Collider collider = go.activeInHierarchy ? go.GetComponent<Collider>() : null;
+                float t;
+                if (collider != null && Enters(ray, collider.bounds, out t) && t < nearest)
+                {
+                    nearest = t;
+                    hitInfo.transform = go.transform;
+                }
+            }
+            return hitInfo.transform != null;
+        }
+
+        static bool Enters(Ray ray, Bounds box, out float enter)
+        {
+            float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] lo = { box.min.x, box.min.y, box.min.z }, hi = { box.max.x, box.max.y, box.max.z };
+            enter = float.MinValue;
+            float exit = float.MaxValue;
+            for (int i = 0; i < 3; i++)
+            {
+                if (d[i] == 0)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float a = (lo[i] - o[i]) / d[i], b = (hi[i] - o[i]) / d[i];
+                enter = Math.Max(enter, Math.Min(a, b));
+                exit = Math.Min(exit, Math.Max(a, b));
+            }
+            return enter >= 0 && enter <= exit;
         }
     }
 
@@ -269,9 +303,14 @@ namespace UnityEngine
         public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; }
 
+        /// <summary>The modes of a 2560x1440 display, smallest first as Unity lists them.</summary>
         public static Resolution[] resolutions
         {
-            get { return new[] { new Resolution { width = width, height = height } }; }
+            get
+            {
+                return new[] { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 },
+                    new Resolution { width = 2560, height = 1440 } };
+            }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)

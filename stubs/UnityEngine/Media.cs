@@ -631,8 +631,16 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>A box of the scene's size centred on the object's position.</summary>
     public class Collider : Component
     {
+        [SerializeField]
+        private Vector3 size;
+
+        public Bounds bounds
+        {
+            get { return new Bounds(transform.position, size); }
+        }
     }
 
     public class MeshCollider : Collider

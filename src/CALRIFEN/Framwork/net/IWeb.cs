@@ -42,10 +42,10 @@ namespace CALRIFEN.Framwork.net
 					this.www.Headers[entry.Key] = entry.Value;
 				}
 			}
-			// The body is written in the constructor, so the method must already be set; here it
-			// stays the default, since the setter runs later.
+			// The body is written in the constructor, so the method must already be set.
 			if (data.data != null) 
 			{
+				this.www.Method = "POST";
 				this.www.ContentLength = data.data.Length;
 				Stream stream = this.www.GetRequestStream();
 				stream.Write(data.data, 0, data.data.Length);
