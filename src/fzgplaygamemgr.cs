@@ -245,7 +245,7 @@ public class FZGplaygamemgr : MonoBehaviour {
 
         for (int i = 0; i < listindex; i++)
         {
-            a = SyllabusIntarr[i];
+            a += SyllabusIntarr[i];
         }
 
         if (Syllabusindex + index == 0)
@@ -263,9 +263,10 @@ public class FZGplaygamemgr : MonoBehaviour {
         }
         Syllabusindex += index;
 
-        // The cast needs each JX entry to be a Texture2D. The page is drawn on sclist[3].
+        // The cast needs each JX entry to be a Texture2D. The page is drawn on the syllabus
+        // section, sclist[2].
         Texture2D txture2 = (Texture2D)JX[a + Syllabusindex];
-        sclist[3].GetComponent<Image>().sprite = Sprite.Create(txture2, new Rect(0, 0, txture2.width, txture2.height), new Vector2(0.5f, 0.5f));
+        sclist[2].GetComponent<Image>().sprite = Sprite.Create(txture2, new Rect(0, 0, txture2.width, txture2.height), new Vector2(0.5f, 0.5f));
     }
 
     /// <summary>

@@ -151,7 +151,7 @@ public class sfqPlaygamemgr : MonoBehaviour
         // The cast needs the stored texture to be a Texture2D. An out-of-range position throws
         // here.
         Texture2D tp = (Texture2D)JX[nums + Syllabusindex];
-        sclist[3].GetComponent<Image>().sprite = Sprite.Create(tp, new Rect(0, 0, tp.width, tp.height), new Vector2(0.5f, 0.5f));
+        sclist[2].GetComponent<Image>().sprite = Sprite.Create(tp, new Rect(0, 0, tp.width, tp.height), new Vector2(0.5f, 0.5f));
     }
     //主题课界面 按钮点击 显示图大图
     public void fxhjbtnchang(string text, string btnname)

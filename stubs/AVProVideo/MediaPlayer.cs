@@ -1,7 +1,8 @@
 // Stand-in for the AVPro Video plugin's MediaPlayer (RenderHeads.Media.AVProVideo): a video
 // player that decodes and shows nothing. It opens a path and plays on the game clock: the current
 // time grows with Time.time while playing and stops at the end. No video is read, so every opened
-// video lasts a fixed 60 seconds (Duration); buffering is always complete.
+// video lasts a fixed 60 seconds (Duration); an opened video is fully buffered, nothing opened has
+// nothing buffered.
 using UnityEngine;
 
 namespace RenderHeads.Media.AVProVideo
@@ -137,7 +138,7 @@ namespace RenderHeads.Media.AVProVideo
 
             public float GetBufferingProgress()
             {
-                return 1f;
+                return opened ? 1f : 0f;
             }
 
             public float GetDurationMs()

@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("engine")]
+    public class DrumLessonTests
+    {
+        const string M = Lesson.Menu;
+
+        public DrumLessonTests()
+        {
+            Lesson.Open("fzg", "feizhougu");
+        }
+
+        static string Clip()
+        {
+            return Lesson.At("").GetComponent<AudioSource>().clip.name;
+        }
+
+        [Fact]
+        public void OpeningFillsTheIntroBothListsAndDrawsTheIntroButtonsInTheDrumSet()
+        {
+            Assert.Equal("第一课 你好非洲鼓", Lesson.At("ketanjianjie/feiting/Image/Image/ketangmingcheng").GetComponent<Text>().text);
+            Assert.Equal(new[] { "合奏一", "合奏二" }, Lesson.LiftTexts("guwuheyi"));
+            Assert.Equal("fzgvolume1course1song", Lesson.At("").GetComponent<FZGplaygamemgr>().Song.name);
+            Assert.Equal("fzg1", Lesson.At("ketanjianjie/btn1").GetComponent<Image>().sprite.name);
+            Assert.DoesNotContain("ketanjianjie/tp", TestHost.Show());
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void RhythmAndEnsembleShowTheirPicturesAndEachEnsembleEntryLoadsItsOwnAudio()
+        {
+            TestHost.Do(M + "fzgmenu.nextbtn 3");
+            Assert.Equal(7, Lesson.Width("jiezou"));
+            Assert.Equal("fzgvolume1course1song", Clip());
+            TestHost.Do(M + "fzgmenu.nextbtn 4");
+            Assert.Equal(8, Lesson.Width("guwuheyi/tupian"));
+            Assert.Equal("fzgvolume1course1gwhy1", Clip());
+            Lesson.Lift("guwuheyi")[1].GetComponent<liftbtnitemevent>().setchang();
+            TestHost.Advance(0.1f);
+            Assert.Equal(9, Lesson.Width("guwuheyi/tupian"));
+            Assert.Equal("fzgvolume1course1gwhy2", Clip());
+        }
+
+        [Fact]
+        public void PagesOfALaterSyllabusEntryStartAfterThoseOfTheEarlierEntries()
+        {
+            TestHost.Do(M + "fzgmenu.nextbtn 1");
+            Assert.Equal(1, Lesson.Width(Lesson.Syllabus));
+            Lesson.Lift("jiaoxuedagang")[2].GetComponent<liftbtnitemevent>().setchang();
+            Assert.Equal(3, Lesson.Width(Lesson.Syllabus));
+        }
+
+        [Fact]
+        public void MenuTogglesItsSidePanelsAndOpeningTheListClosesThem()
+        {
+            TestHost.Do(M + "fzgmenu.gqtz", M + "fzgmenu.gwhy", M + "fzgmenu.jxdg");
+            Assert.True(GameObject.Find("MainCanvas/menu/gqtzlist") && !Lesson.At("guwuheyi/Liftbtnlist") && !Lesson.At("jiaoxuedagang/Liftbtnlist"));
+            TestHost.Do(M + "fzgmenu.jxdg", M + "fzgmenu.show");
+            Assert.True(!GameObject.Find("MainCanvas/menu/gqtzlist") && !Lesson.At("jiaoxuedagang/Liftbtnlist"));
+            Assert.NotNull(GameObject.Find("MainCanvas/menu/list"));
+        }
+    }
+}
