@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using RENRITIA.Framwork;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +13,6 @@ namespace Tests
 
         public BluetoothTests()
         {
-            typeof(ISingleton<BlueToothMgr>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             TestHost.Reset();
             TestHost.Server();
             TestHost.Load("Main");

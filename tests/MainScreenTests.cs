@@ -215,8 +215,9 @@ namespace Tests
             server.MarkBought("ykllvolume1course2.txt");
             Assert.Contains("Cell1/Lock <bought>", TestHost.Do("call MainCanvas/Courses/Course1 CourseBtn.coursebtndown", "wait 1", "show MainCanvas/Courses"));
 
-            string o = TestHost.Do("call MainCanvas/Courses/List/Content/Cell0 ScrollIndexCallbacklvbtn.OnBtnDown", "wait 1.5", "show");
-            Assert.True(File.Exists(Path.Combine(TestHost.Persistent, "ykllvolume1course1.txt")), string.Join(",", Directory.GetFileSystemEntries(TestHost.Persistent)) + Engine.SceneName + string.Join(";", Engine.Errors) + o);
+            TestHost.Do("call MainCanvas/Courses/List/Content/Cell0 ScrollIndexCallbacklvbtn.OnBtnDown", "wait 1.5");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(Server.LessonServer.FilesDir, "ykllvolume1course1.txt")), File.ReadAllBytes(Path.Combine(TestHost.Persistent, "ykllvolume1course1.txt")));
+            Assert.True(File.Exists(Path.Combine(TestHost.Persistent, "ykllvolume1course1songslow.OGG")));
             Assert.Equal("ykll", Global.classroomname);
             Assert.Equal("GameLoading", Engine.SceneName);
         }

@@ -30,6 +30,8 @@ namespace Tests
             ResetStatics(typeof(Default_C));
             ResetStatics(typeof(UserData));
             ResetStatics(typeof(Global));
+            // The Bluetooth manager is a plain singleton that outlives scenes, as in the app.
+            typeof(RENRITIA.Framwork.ISingleton<BlueToothMgr>).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>Reset, with the example's Assets folder as dataPath (its Resources clips).</summary>
