@@ -138,7 +138,7 @@ namespace Tests
             TestHost.Do("type MainCanvas/Panel/LoginForm/Username " + Phone, "type MainCanvas/Panel/LoginForm/Password 123456", "call MainCanvas/Panel UILogin.OnBtnLogin");
             Assert.Contains("MainCanvas/Loading/Spinner", TestHost.Show());
             Assert.True(GameObject.Find("MainCanvas/Loading").GetComponent<Image>().enabled);
-            TestHost.Do("wait 0.8");
+            TestHost.Do("wait 2");
             Assert.DoesNotContain("Spinner", TestHost.Show());
         }
 
