@@ -282,7 +282,13 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random random = new System.Random();
+        static System.Random random = new System.Random();
+
+        /// <summary>Starts the sequence over from a seed (tests seed it to repeat a game).</summary>
+        public static void InitState(int seed)
+        {
+            random = new System.Random(seed);
+        }
 
         public static int Range(int minInclusive, int maxExclusive)
         {

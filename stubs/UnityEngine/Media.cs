@@ -61,6 +61,12 @@ namespace UnityEngine
             get { return frequencyValue > 0 ? (float)samplesValue / frequencyValue : 0f; }
         }
 
+        /// <summary>A silent clip of that many sample frames.</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip(name, lengthSamples, channels, frequency, null);
+        }
+
         /// <summary>Fills data from sample frame offsetSamples on; like Unity, the read wraps
         /// round to the start of the clip.</summary>
         public bool GetData(float[] data, int offsetSamples)
@@ -326,11 +332,15 @@ namespace UnityEngine
             oneShotUntil = 0f;
         }
 
+        /// <summary>The clip last given to PlayOneShot (for tests).</summary>
+        public AudioClip oneShot { get; private set; }
+
         /// <summary>Plays a clip over whatever is playing, leaving clip and time alone.</summary>
         public void PlayOneShot(AudioClip clip)
         {
             if (clip != null)
             {
+                oneShot = clip;
                 oneShotUntil = Math.Max(oneShotUntil, Time.time + clip.length);
             }
         }
@@ -612,6 +622,11 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
+        }
+
+        public bool GetBool(string name)
+        {
+            return bools.TryGetValue(name, out bool value) && value;
         }
     }
 
