@@ -168,6 +168,7 @@ public class menuTY : MonoBehaviour
     IEnumerator loades()
     {
         CourseName = ES2.Load<string>(Default_C.coursefilename + "?tag=CourseName");//标签
+        Default_C.CourseName = CourseName;
         CourseIntroduction = ES2.Load<string>(Default_C.coursefilename + "?tag=CourseIntroduction");
         SongTexture = ES2.Load<Texture2D>(Default_C.coursefilename + "?tag=SongTexture");
         GameObject.Find("Canvas/gamemanager/ketanjianjie/feiting/Image/Image/ketangmingcheng").GetComponent<Text>().text = CourseName;

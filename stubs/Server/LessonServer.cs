@@ -1,6 +1,6 @@
 // Stands in for the lesson server the app posts to (accounts, verification codes, kids, trend posts,
-// the course catalogue) and the files it hands out. Everything is kept in memory; this is a plain
-// stand-in, not the real service. Paid courses answer locked unless a test's own call marks them bought.
+// recordings, the course catalogue) and the files it hands out. Everything is kept in memory; this is
+// a plain stand-in, not the real service. Paid courses answer locked unless a test's own call marks them bought.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -405,6 +405,18 @@ namespace Server
                     return account == null ? new JArray() : new JArray(account.Kids.Select(kid => kid.DeepClone()));
                 case "index.php/Dmkid/Trend/post":
                     return Reply(0, "ok");
+                case "index.php/Dmkid/Audio/upload":
+                {
+                    // The recording stays in the uploads (Uploads(path)["audio"]).
+                    if (account == null)
+                    {
+                        return Reply(1, "token无效");
+                    }
+                    byte[] audio;
+                    files.TryGetValue("audio", out audio);
+                    Console.WriteLine("[upload] " + Get(f, "title") + ": " + (audio == null ? 0 : audio.Length) + " bytes");
+                    return Reply(0, "上传成功");
+                }
                 default:
                     return null;
             }

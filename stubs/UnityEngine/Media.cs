@@ -358,7 +358,8 @@ namespace UnityEngine
     }
 
     /// <summary>One device that records silence: Start gives a silent clip of the asked length and
-    /// frequency; a recording that does not loop ends when that length has passed.</summary>
+    /// frequency; a recording that does not loop ends when that length has passed. The setting
+    /// MICROPHONE=none gives no device.</summary>
     public sealed class Microphone
     {
         private const string Device = "Microphone (stand-in)";
@@ -369,7 +370,7 @@ namespace UnityEngine
 
         public static string[] devices
         {
-            get { return new[] { Device }; }
+            get { return Environment.GetEnvironmentVariable("MICROPHONE") == "none" ? new string[0] : new[] { Device }; }
         }
 
         /// <summary>deviceName null or empty means the default (the only) device.</summary>
@@ -408,7 +409,7 @@ namespace UnityEngine
 
         private static bool IsDevice(string deviceName)
         {
-            return string.IsNullOrEmpty(deviceName) || deviceName == Device;
+            return devices.Length > 0 && (string.IsNullOrEmpty(deviceName) || deviceName == Device);
         }
     }
 
