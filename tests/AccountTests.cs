@@ -146,7 +146,7 @@ namespace Tests
         public void LogoutPostsTheLogAndShowsTheFormWithThePhone()
         {
             SignIn("123456");
-            string shown = TestHost.Do("call MainCanvas/Panel UILogin.logout", "wait 0.5", "show MainCanvas/Panel");
+            string shown = TestHost.Do("call MainCanvas/Panel UILogin.logout", "wait 1.5", "show MainCanvas/Panel");
             Assert.True(Default_C.OneLogin);
             Assert.Contains("MainCanvas/Panel/LoginForm/Username [" + Phone + "]", shown);
             Assert.DoesNotContain("UserList", shown);

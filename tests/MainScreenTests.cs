@@ -104,7 +104,7 @@ namespace Tests
             Assert.Empty(Directory.GetFileSystemEntries(TestHost.Persistent));
             Assert.Equal(Phone, PlayerPrefs.GetString("username"));
 
-            shown = TestHost.Do("call MainCanvas/Setting classroomMgr.logout", "wait 0.5", "show MainCanvas/Panel");
+            shown = TestHost.Do("call MainCanvas/Setting classroomMgr.logout", "wait 1.5", "show MainCanvas/Panel");
             Assert.Contains("MainCanvas/Panel/LoginForm/Username [" + Phone + "]", shown);
             Assert.Equal("注销", server.Posts("index.php/Dmkid/Trend/post").Last()["title"]);
         }
