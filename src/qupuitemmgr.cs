@@ -255,10 +255,11 @@ else{
             else
             {
                 // When a new beat starts, a note that was lit but never judged by BleBack is
-                // turned red.
+                // turned red, and the keys reported for it are dropped as a judged note's are.
                 if (tpindeximg != null)
                 {
                     tpindeximg.GetComponent<Image>().sprite = splist[2];
+                    blebackstrlist.Clear();
                 }
                 if (qpindex < gblist.Count)
                 {//正常演奏过程
