@@ -25,8 +25,9 @@ namespace Tests
         {
             TestHost.Load("Login");
             TestHost.Do("call MainCanvas/OnePanel(Clone) OneApp.oneset", "wait 0.4", "type MainCanvas/Panel/LoginForm/Username " + Phone,
-                "type MainCanvas/Panel/LoginForm/Password 123456", "call MainCanvas/Panel UILogin.OnBtnLogin", "wait 1.5",
-                "call MainCanvas/Panel/UserList/List/Content/Cell0 UserItemScrollIndexCallback.OnBtnDown", "wait 0.1");
+                "type MainCanvas/Panel/LoginForm/Password 123456", "call MainCanvas/Panel UILogin.OnBtnLogin");
+            TestHost.Until(() => GameObject.Find("MainCanvas/Panel/UserList/List/Content/Cell0") != null);
+            TestHost.Do("call MainCanvas/Panel/UserList/List/Content/Cell0 UserItemScrollIndexCallback.OnBtnDown", "wait 0.1");
         }
 
         static string Tip()

@@ -31,15 +31,6 @@ namespace Tests
             return server;
         }
 
-        /// <summary>Runs the game at real-time pace until the server's reply has come (3 s at most).</summary>
-        public static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 30 && !done(); i++)
-            {
-                TestHost.Do("wait 0.1");
-            }
-        }
-
         /// <summary>The drum lesson's rhythm section on a fresh server stand-in (signed in or not),
         /// its song started by the event the countdown panel sends when it ends.</summary>
         static Server.LessonServer PlayDrumSong(bool signedIn)
@@ -81,7 +72,7 @@ namespace Tests
             Assert.Same(recording, RENRITIA.Framwork.ISingleton<Data.DataMgr>.Instance.ac);
             Assert.NotNull(GameObject.Find(Panel));
 
-            Until(() => TestHost.Show(Panel).Contains("保存完毕"));
+            TestHost.Until(() => TestHost.Show(Panel).Contains("保存完毕"));
             byte[] wav = server.Uploads(Upload)[0]["audio"];
             Assert.Equal(new[] { "RIFF", "WAVE" }, new[] { Encoding.ASCII.GetString(wav, 0, 4), Encoding.ASCII.GetString(wav, 8, 4) });
             Assert.Equal(44 + 12000 * 2, wav.Length);
@@ -98,7 +89,7 @@ namespace Tests
             Server.LessonServer server = PlayDrumSong(false);
             TestHost.Advance(0.5f);
             TestHost.Do("call " + Play + " tempaudio.OnPlayAudio");
-            Until(() => server.Uploads(Upload).Count > 0);
+            TestHost.Until(() => server.Uploads(Upload).Count > 0);
             TestHost.Do("wait 0.2");
             Assert.False(Microphone.IsRecording(null));
             Assert.False(Lesson.At("").GetComponent<AudioSource>().isPlaying);

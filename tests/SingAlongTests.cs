@@ -35,7 +35,7 @@ namespace Tests
         /// <summary>The description of the n-th activity log posted (waiting for it to arrive).</summary>
         string Logged(int n)
         {
-            RecordingTests.Until(() => server.Posts("index.php/Dmkid/Trend/post").Count >= n);
+            TestHost.Until(() => server.Posts("index.php/Dmkid/Trend/post").Count >= n);
             return server.Posts("index.php/Dmkid/Trend/post")[n - 1]["description"];
         }
 
@@ -62,7 +62,7 @@ namespace Tests
             TestHost.Advance(1f);
             Assert.False(Microphone.IsRecording(null));
             Assert.Contains("time \"00:00\"", TestHost.Show(G + "tanchang"));
-            RecordingTests.Until(() => TestHost.Show(RecordingTests.Panel).Contains("保存完毕"));
+            TestHost.Until(() => TestHost.Show(RecordingTests.Panel).Contains("保存完毕"));
             Assert.Equal("第一课 唱一唱", server.Posts(RecordingTests.Upload)[0]["title"]);
             Assert.Contains("Tips \"保存完毕\"", TestHost.Show(RecordingTests.Panel));
             Assert.Empty(Engine.Errors);

@@ -100,6 +100,15 @@ namespace Tests
             }
         }
 
+        /// <summary>Runs the game at real-time pace until the server's reply has come (3 s at most).</summary>
+        public static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 30 && !done(); i++)
+            {
+                Do("wait 0.1");
+            }
+        }
+
         public static string Do(params string[] commands)
         {
             var output = new StringWriter();

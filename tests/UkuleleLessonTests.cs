@@ -22,7 +22,6 @@ namespace Tests
             {
                 File.Copy(file, Path.Combine(TestHost.Persistent, Path.GetFileName(file)));
             }
-            // TestHost.Reset leaves it null.
             Default_C.vediourl = video;
             Default_C.coursefilename = type + "volume1course1.txt";
             Default_C.coursetype = Global.classroomname = type;
