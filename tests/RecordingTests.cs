@@ -32,13 +32,17 @@ namespace Tests
         }
 
         /// <summary>The drum lesson's rhythm section on a fresh server stand-in (signed in or not),
-        /// its song started by the event the countdown panel sends when it ends.</summary>
+        /// its song started by its play button through the countdown.</summary>
         static Server.LessonServer PlayDrumSong(bool signedIn)
         {
             Lesson.Open("fzg", "feizhougu");
             Server.LessonServer server = signedIn ? SignIn() : TestHost.Server();
             TestHost.Do(Lesson.Menu + "fzgmenu.nextbtn 3");
-            EventManager.instance.dispatchEvent(new CustomEventObj(CustomEventObj.countdown));
+            TestHost.Do("call " + Play + " tempaudio.OnPlayAudio");
+            for (int i = 0; i < 300 && !Lesson.At("").GetComponent<AudioSource>().isPlaying; i++)
+            {
+                Engine.Frame();
+            }
             return server;
         }
 
