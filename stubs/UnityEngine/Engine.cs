@@ -354,11 +354,20 @@ namespace UnityEngine
                 bool active = go.activeInHierarchy;
                 var tree = new List<GameObject>();
                 Collect(go, tree);
+                // As in Unity, the whole tree is disabled before any of it is destroyed, so
+                // OnDisable may still use the other objects of the tree.
+                foreach (GameObject g in tree.Where(g => active && g.activeInHierarchy).ToList())
+                {
+                    foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().Where(mb => mb.awoken && mb.enabledValue).ToArray())
+                    {
+                        Call(mb, "OnDisable");
+                    }
+                }
                 foreach (GameObject g in tree)
                 {
                     foreach (Component c in g.components.ToArray())
                     {
-                        DestroyComponent(c, active && g.activeInHierarchy);
+                        DestroyComponent(c, false);
                     }
                 }
                 tree.ForEach(g => { g.destroyed = true; objects.Remove(g); });
