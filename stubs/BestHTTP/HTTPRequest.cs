@@ -98,7 +98,8 @@ namespace BestHTTP
         {
             var connection = new HttpClientConnection();
             connection.OnRecycled = c => c.Dispose();
-            connection.Process(this).ContinueWith(t => Engine.Post(() =>
+            Action<Action> post = Engine.PostSinceNow();
+            connection.Process(this).ContinueWith(t => post(() =>
             {
                 if (callback != null)
                 {

@@ -39,6 +39,7 @@ namespace UnityEngine
         internal static bool buildingAsset;
         static string pendingScene;
         static float fixedTime;
+        static int starts;
 
         /// <summary>Exceptions thrown by the project's code during frames, as Unity's console shows them.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -80,6 +81,7 @@ namespace UnityEngine
             keysDown.Clear();
             Errors.Clear();
             while (mainThread.TryDequeue(out _)) { }
+            starts++;
             building = 0;
             buildingAsset = false;
             pendingScene = null;
@@ -196,6 +198,20 @@ namespace UnityEngine
         public static void Post(Action action)
         {
             mainThread.Enqueue(action);
+        }
+
+        /// <summary>Post for work begun now and finished on another thread: what it posts after a
+        /// reset (a new start) is dropped, so a new start never sees the last one's replies.</summary>
+        public static Action<Action> PostSinceNow()
+        {
+            int start = starts;
+            return action => mainThread.Enqueue(() =>
+            {
+                if (start == starts)
+                {
+                    action();
+                }
+            });
         }
 
         internal static void LoadScene(string name)

@@ -718,7 +718,8 @@ namespace UnityEngine
             urlValue = url;
             if (IsHttp(url))
             {
-                Task.Run(() => Download(url, postData, headers ?? new Dictionary<string, string>()));
+                Action<Action> post = Engine.PostSinceNow();
+                Task.Run(() => Download(url, postData, headers ?? new Dictionary<string, string>(), post));
             }
             else
             {
@@ -806,7 +807,7 @@ namespace UnityEngine
             cancel.Cancel();
         }
 
-        private async Task Download(string url, byte[] postData, Dictionary<string, string> headers)
+        private async Task Download(string url, byte[] postData, Dictionary<string, string> headers, Action<Action> post)
         {
             byte[] body = null;
             string failure = null;
@@ -856,7 +857,7 @@ namespace UnityEngine
             {
                 failure = e is OperationCanceledException ? "Aborted" : e.Message;
             }
-            Engine.Post(() =>
+            post(() =>
             {
                 data = body;
                 errorValue = failure;

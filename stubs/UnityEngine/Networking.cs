@@ -45,6 +45,7 @@ namespace UnityEngine.Networking
         {
             // Not a scene load: the engine never touches it; startFrame keeps progress at 0.
             var op = new AsyncOperation { startFrame = int.MaxValue };
+            Action<Action> post = Engine.PostSinceNow();
             Task.Run(async () =>
             {
                 byte[] reply = null;
@@ -62,7 +63,7 @@ namespace UnityEngine.Networking
                 {
                     failure = e.Message;
                 }
-                Engine.Post(() =>
+                post(() =>
                 {
                     downloadHandler.data = reply;
                     error = failure;
