@@ -25,19 +25,21 @@ namespace Tests
             return GameObject.Find("MainCanvas/Panel/Tips/Text").GetComponent<Text>().text;
         }
 
-        string SignIn(string password)
+        /// <summary>Signs in and waits until the panel shows the reply's effect.</summary>
+        string SignIn(string password, string shownThen = "Cell1/Name")
         {
-            return TestHost.Do("type MainCanvas/Panel/LoginForm/Username " + Phone, "type MainCanvas/Panel/LoginForm/Password " + password,
-                "call MainCanvas/Panel UILogin.OnBtnLogin", "wait 2", "show MainCanvas/Panel");
+            TestHost.Do("type MainCanvas/Panel/LoginForm/Username " + Phone, "type MainCanvas/Panel/LoginForm/Password " + password,
+                "call MainCanvas/Panel UILogin.OnBtnLogin");
+            return TestHost.UntilShown("MainCanvas/Panel", shownThen);
         }
 
         [Fact]
         public void SignInWithPhoneShowsTheKidsAndIsKeptForTheNextStart()
         {
-            SignIn(string.Empty);
+            SignIn(string.Empty, "用户名或者密码不能为空");
             Assert.Equal("用户名或者密码不能为空", Tip());
             Assert.Equal("login_tips", GameObject.Find("MainCanvas/Panel/Tips").GetComponent<Animator>().state);
-            SignIn("654321");
+            SignIn("654321", "用户名或者密码错误");
             Assert.Equal("用户名或者密码错误", Tip());
 
             string shown = SignIn("123456");
@@ -49,7 +51,7 @@ namespace Tests
             Assert.Equal("Login", PlayerPrefs.GetString("type"));
 
             TestHost.Restart("Login");
-            shown = TestHost.Do("wait 1.5", "show MainCanvas/Panel");
+            shown = TestHost.UntilShown("MainCanvas/Panel", "Cell1/Name");
             Assert.Contains("Cell1/Name \"小红\"", shown);
             Assert.Equal("123456", PlayerPrefs.GetString("password"));
         }
@@ -57,24 +59,26 @@ namespace Tests
         [Fact]
         public void WeChatGuestGetsTheBindPanelAndBindingShowsTheKids()
         {
-            string shown = TestHost.Do("call MainCanvas/Panel UILogin.OnWeChat", "wait 0.8", "show MainCanvas/Panel");
+            TestHost.Do("call MainCanvas/Panel UILogin.OnWeChat");
+            string shown = TestHost.UntilShown("MainCanvas/Panel", "WeChat/Tel");
             Assert.Contains("MainCanvas/Panel/WeChat/Tel", shown);
             Assert.Equal("wechat", PlayerPrefs.GetString("type"));
 
-            TestHost.Do("type MainCanvas/Panel/WeChat/Tel 13900000000", "call MainCanvas/Panel UILogin.getwechatcode", "wait 0.5");
-            Assert.Contains("WeChat/GetCode/Text \"89s\"", TestHost.Show());
+            TestHost.Do("type MainCanvas/Panel/WeChat/Tel 13900000000", "call MainCanvas/Panel UILogin.getwechatcode");
+            Assert.Contains("WeChat/GetCode/Text \"89s\"", TestHost.UntilShown(null, "GetCode/Text \"8"));
             Assert.Equal("89s", GameObject.Find("MainCanvas/Panel").transform.Find("ResetForm/GetCode/Text").GetComponent<Text>().text);
 
             TestHost.Do("type MainCanvas/Panel/WeChat/Code " + server.LastCode("13900000000"), "type MainCanvas/Panel/WeChat/Password1 abc", "type MainCanvas/Panel/WeChat/Password2 abd",
                 "call MainCanvas/Panel UILogin.bandingtel", "wait 0.1");
             Assert.Contains("两次输入的密码不相同，请重新输入", TestHost.Show());
 
-            shown = TestHost.Do("type MainCanvas/Panel/WeChat/Password2 abc", "call MainCanvas/Panel UILogin.bandingtel", "wait 2", "show MainCanvas/Panel");
+            TestHost.Do("type MainCanvas/Panel/WeChat/Password2 abc", "call MainCanvas/Panel UILogin.bandingtel");
+            shown = TestHost.UntilShown("MainCanvas/Panel", "UserList/Tips");
             Assert.Contains("MainCanvas/Panel/UserList/Tips", shown);
             Assert.Contains("MainCanvas/Panel/UserList/Btnlist/Button", shown);
 
             TestHost.Restart("Login");
-            shown = TestHost.Do("wait 1.5", "show MainCanvas/Panel");
+            shown = TestHost.UntilShown("MainCanvas/Panel", "UserList/Tips");
             Assert.Contains("MainCanvas/Panel/UserList/Tips", shown);
             Assert.DoesNotContain("WeChat/Tel", shown);
         }
@@ -83,12 +87,15 @@ namespace Tests
         public void ForgottenPasswordIsResetWithACode()
         {
             TestHost.Do("call MainCanvas/Panel/BTN LoginMgr.wjmm", "type MainCanvas/Panel/ResetForm/Tel " + Phone,
-                "call MainCanvas/Panel UILogin.getpswdcode", "wait 1");
+                "call MainCanvas/Panel UILogin.getpswdcode");
+            TestHost.UntilShown(null, "ResetForm/GetCode/Text \"8");
             TestHost.Do("type MainCanvas/Panel/ResetForm/Code " + server.LastCode(Phone), "type MainCanvas/Panel/ResetForm/Password1 new1",
                 "type MainCanvas/Panel/ResetForm/Password2 new2", "call MainCanvas/Panel UILogin.resetpassword");
             Assert.Contains("两次输入的密码不相同，请重新输入", TestHost.Show());
 
-            string shown = TestHost.Do("type MainCanvas/Panel/ResetForm/Password2 new1", "call MainCanvas/Panel UILogin.resetpassword", "wait 0.5", "show MainCanvas/Panel");
+            TestHost.Do("type MainCanvas/Panel/ResetForm/Password2 new1", "call MainCanvas/Panel UILogin.resetpassword");
+            TestHost.Until(() => !TestHost.Show().Contains("ResetForm"));
+            string shown = TestHost.Show("MainCanvas/Panel");
             Assert.Contains("MainCanvas/Panel/LoginForm", shown);
             Assert.DoesNotContain("ResetForm", shown);
 
@@ -113,7 +120,8 @@ namespace Tests
                 "call MainCanvas/Panel/Userinfo/Day/Content/Cell8 Timerloop.btndown", "call MainCanvas/Panel UILogin.gettimeday");
             Assert.Contains("Userinfo/Birthday \"" + year + "年03月09日\"", TestHost.Show());
 
-            shown = TestHost.Do("type MainCanvas/Panel/Userinfo/Name 小刚", "call MainCanvas/Panel UILogin.creation", "wait 2", "show MainCanvas/Panel");
+            TestHost.Do("type MainCanvas/Panel/Userinfo/Name 小刚", "call MainCanvas/Panel UILogin.creation");
+            shown = TestHost.UntilShown("MainCanvas/Panel", "Cell2/Name");
             Assert.Contains("Cell2/Name \"小刚\"", shown);
             Assert.DoesNotContain("Userinfo", shown);
             Assert.DoesNotContain("UserList/Btnlist/Button", shown);
@@ -138,7 +146,7 @@ namespace Tests
             TestHost.Do("type MainCanvas/Panel/LoginForm/Username " + Phone, "type MainCanvas/Panel/LoginForm/Password 123456", "call MainCanvas/Panel UILogin.OnBtnLogin");
             Assert.Contains("MainCanvas/Loading/Spinner", TestHost.Show());
             Assert.True(GameObject.Find("MainCanvas/Loading").GetComponent<Image>().enabled);
-            TestHost.Do("wait 2");
+            TestHost.Until(() => !TestHost.Show().Contains("Spinner"));
             Assert.DoesNotContain("Spinner", TestHost.Show());
         }
 
@@ -146,7 +154,9 @@ namespace Tests
         public void LogoutPostsTheLogAndShowsTheFormWithThePhone()
         {
             SignIn("123456");
-            string shown = TestHost.Do("call MainCanvas/Panel UILogin.logout", "wait 1.5", "show MainCanvas/Panel");
+            TestHost.Do("call MainCanvas/Panel UILogin.logout");
+            TestHost.Until(() => server.Posts("index.php/Dmkid/Trend/post").Count > 0);
+            string shown = TestHost.UntilShown("MainCanvas/Panel", "LoginForm/Username [" + Phone);
             Assert.True(Default_C.OneLogin);
             Assert.Contains("MainCanvas/Panel/LoginForm/Username [" + Phone + "]", shown);
             Assert.DoesNotContain("UserList", shown);

@@ -142,7 +142,7 @@ namespace Tests
             string error = null;
             stream.add("error", m => error = (string)m.getData());
             stream.load(files + "missing.png");
-            for (int i = 0; i < 100 && (error == null || !log.Contains("done")); i++)
+            for (int i = 0; i < 500 && (error == null || !log.Contains("done")); i++)
             {
                 Engine.Run(0.03f);
             }

@@ -44,7 +44,9 @@ namespace Tests
         public void ProfileShowsThePickedKidWithTheAvatarCachedForTheNextOpening()
         {
             EnterMain();
-            string shown = TestHost.Do("call MainCanvas/Top/UserInfo Button.onClick", "wait 0.5", "show MainCanvas");
+            TestHost.Do("call MainCanvas/Top/UserInfo Button.onClick");
+            TestHost.Until(() => Avatar().sprite != null);
+            string shown = TestHost.Show("MainCanvas");
             Assert.Contains("MainUserinfo(Clone)/Name [小明]", shown);
             Assert.Contains("MainUserinfo(Clone)/Boy (on)", shown);
             Assert.Contains("MainUserinfo(Clone)/Birthday \"2015年1月1日\"", shown);
@@ -61,12 +63,15 @@ namespace Tests
         public void ProfileEditsAreUploadedAndShownAfterTheRefresh()
         {
             EnterMain();
-            TestHost.Do("call MainCanvas/Top/UserInfo Button.onClick", "wait 0.5", "type MainCanvas/MainUserinfo(Clone)/Name", "call MainCanvas/MainUserinfo(Clone) mainuserinfo.userinfoupload");
+            TestHost.Do("call MainCanvas/Top/UserInfo Button.onClick");
+            TestHost.Until(() => Avatar().sprite != null);
+            TestHost.Do("type MainCanvas/MainUserinfo(Clone)/Name", "call MainCanvas/MainUserinfo(Clone) mainuserinfo.userinfoupload");
             Assert.Equal("姓名不能为空", Tip());
             Assert.Empty(server.Posts("index.php/Dmkid/Kid/editKid"));
 
             TestHost.Do("type MainCanvas/MainUserinfo(Clone)/Name 小明明", "call MainCanvas/MainUserinfo(Clone)/Girl Toggle.set_isOn true",
-                "call MainCanvas/MainUserinfo(Clone)/Boy Toggle.set_isOn false", "call MainCanvas/MainUserinfo(Clone) mainuserinfo.userinfoupload", "wait 1.5");
+                "call MainCanvas/MainUserinfo(Clone)/Boy Toggle.set_isOn false", "call MainCanvas/MainUserinfo(Clone) mainuserinfo.userinfoupload");
+            TestHost.UntilShown("MainCanvas/Top", "\"小明明\"");
             var posted = server.Posts("index.php/Dmkid/Kid/editKid").Single();
             Assert.Equal(new[] { "小明明", "2", "1420070400", "1" }, new[] { posted["name"], posted["sex"], posted["birthday"], posted["kid"] });
             Assert.Equal(8, PngWidth(server.Uploads("index.php/Dmkid/Kid/editKid").Single()["photo"]));
@@ -105,7 +110,9 @@ namespace Tests
             Assert.Empty(Directory.GetFileSystemEntries(TestHost.Persistent));
             Assert.Equal(Phone, PlayerPrefs.GetString("username"));
 
-            shown = TestHost.Do("call MainCanvas/Setting classroomMgr.logout", "wait 1.5", "show MainCanvas/Panel");
+            TestHost.Do("call MainCanvas/Setting classroomMgr.logout");
+            TestHost.Until(() => server.Posts("index.php/Dmkid/Trend/post").Count > 0);
+            shown = TestHost.UntilShown("MainCanvas/Panel", "LoginForm/Username [" + Phone);
             Assert.Contains("MainCanvas/Panel/LoginForm/Username [" + Phone + "]", shown);
             Assert.Equal("注销", server.Posts("index.php/Dmkid/Trend/post").Last()["title"]);
         }
@@ -201,7 +208,8 @@ namespace Tests
         public void CatalogueDownloadsAnOpenCourseAndLocksAnUnpaidOne()
         {
             EnterMain();
-            string shown = TestHost.Do("call MainCanvas/Courses/Course1 CourseBtn.coursebtndown", "wait 1", "show MainCanvas/Courses");
+            TestHost.Do("call MainCanvas/Courses/Course1 CourseBtn.coursebtndown");
+            string shown = TestHost.UntilShown("MainCanvas/Courses", "Cell1/Lock <");
             Assert.Equal("ykll", Default_C.coursetype);
             Assert.Equal("尤克里里", Default_C.jlname);
             Assert.Equal("第一册", Default_C.jllumestr);
@@ -214,9 +222,11 @@ namespace Tests
             Assert.DoesNotContain("DownloadPanel", TestHost.Show());
 
             server.MarkBought("ykllvolume1course2.txt");
-            Assert.Contains("Cell1/Lock <bought>", TestHost.Do("call MainCanvas/Courses/Course1 CourseBtn.coursebtndown", "wait 1", "show MainCanvas/Courses"));
+            TestHost.Do("call MainCanvas/Courses/Course1 CourseBtn.coursebtndown");
+            Assert.Contains("Cell1/Lock <bought>", TestHost.UntilShown("MainCanvas/Courses", "<bought>"));
 
-            TestHost.Do("call MainCanvas/Courses/List/Content/Cell0 ScrollIndexCallbacklvbtn.OnBtnDown", "wait 1.5");
+            TestHost.Do("call MainCanvas/Courses/List/Content/Cell0 ScrollIndexCallbacklvbtn.OnBtnDown");
+            TestHost.Until(() => Engine.SceneName == "GameLoading");
             Assert.Equal(File.ReadAllBytes(Path.Combine(Server.LessonServer.FilesDir, "ykllvolume1course1.txt")), File.ReadAllBytes(Path.Combine(TestHost.Persistent, "ykllvolume1course1.txt")));
             Assert.True(File.Exists(Path.Combine(TestHost.Persistent, "ykllvolume1course1songslow.OGG")));
             Assert.Equal("ykll", Global.classroomname);

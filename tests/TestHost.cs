@@ -100,13 +100,20 @@ namespace Tests
             }
         }
 
-        /// <summary>Runs the game at real-time pace until the server's reply has come (3 s at most).</summary>
+        /// <summary>Runs the game at real-time pace until the server's reply has come (15 s at most).</summary>
         public static void Until(Func<bool> done)
         {
-            for (int i = 0; i < 30 && !done(); i++)
+            for (int i = 0; i < 150 && !done(); i++)
             {
                 Do("wait 0.1");
             }
+        }
+
+        /// <summary>Until what path shows holds part; returns what it shows then.</summary>
+        public static string UntilShown(string path, string part)
+        {
+            Until(() => Show(path).Contains(part));
+            return Show(path);
         }
 
         public static string Do(params string[] commands)

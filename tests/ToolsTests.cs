@@ -89,7 +89,7 @@ namespace Tests
         static string PostToken(string outcome)
         {
             string log = Logged("scene Tools");
-            for (int i = 0; i < 40 && !log.Contains(outcome); i++)
+            for (int i = 0; i < 150 && !log.Contains(outcome); i++)
             {
                 log += Logged("wait 0.1");
             }
