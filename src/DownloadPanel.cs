@@ -40,6 +40,11 @@ public class DownloadPanel : RENRITIA.UILogic.UIBase
             // Saved under the URL's file name, which the lesson screens load it by (file_name).
             string filename = Path.GetFileName(new System.Uri(url).LocalPath);
             File.WriteAllBytes(Application.persistentDataPath + "/" + filename, www.bytes);
+            // The audio follows the course file; the sing-along screen (menuTY) plays it.
+            if (i > 0)
+            {
+                Default_C.tyaudiofilename = filename;
+            }
             setprogress((i + 1f) / count);
         }
         Global.classroomname = Default_C.coursetype;

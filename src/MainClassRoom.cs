@@ -1,6 +1,4 @@
 using UnityEngine;
-using LitJson;
-using RENRITIA.Common;
 
 /// <summary>
 /// Class list of the Main screen: a chosen class becomes the current one and its lesson panel shows.
@@ -12,10 +10,9 @@ public class MainClassRoom : MonoBehaviour {
 
     public void setclassroomidx(int idx)
     {
-        JsonData classroom = UserData.classroomjsondata[idx];
-        // class_id may come as a number or a string; Global.classid is an int.
-        Global.classid = int.Parse(classroom["class_id"].ToString());
-        Global.className = classroom["class_name"].ToString();
+        // idx is the record's index in classinfo.txt, the saved records the class list shows.
+        Global.classid = ES2.Load<int>("classinfo.txt?tag=" + idx + "classid");
+        Global.className = ES2.Load<string>("classinfo.txt?tag=" + idx + "classname");
         Global.isclass = true;
         Debug.Log(Global.classid + " " + Global.className);
         lessonpanel.SetActive(true);

@@ -34,7 +34,7 @@ public class gameloading : MonoBehaviour
         int displayProgress = 0;
         int toProgress = 0;
 
-        // Any other classroom name leaves op null, and the next use of op then throws.
+        // Each course type (CourseBtn) and the guzheng has its scene; any other name leaves op null.
         if (Global.classroomname == "ykll")
         {
             op = SceneManager.LoadSceneAsync("Lobby_Game");
@@ -49,6 +49,14 @@ public class gameloading : MonoBehaviour
             op = SceneManager.LoadSceneAsync("feizhougu");
 
 
+        }
+        else if (Global.classroomname == "sfq")
+        {
+            op = SceneManager.LoadSceneAsync("sfq");
+        }
+        else if (Global.classroomname == "gomp4")
+        {
+            op = SceneManager.LoadSceneAsync("gomp4");
         }
 
 

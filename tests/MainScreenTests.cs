@@ -118,6 +118,7 @@ namespace Tests
                 ES2.Save(classes[i][0], "classinfo.txt?tag=" + i + "techInfousername");
                 ES2.Save(classes[i][1], "classinfo.txt?tag=" + i + "classname");
                 ES2.Save(int.Parse(classes[i][2]), "classinfo.txt?tag=" + i + "mmemberListCount");
+                ES2.Save(int.Parse(classes[i][3]), "classinfo.txt?tag=" + i + "classid");
             }
         }
 
@@ -142,7 +143,7 @@ namespace Tests
         public void ClassListShowsTheTeachersClassesOnceEachTimeItOpens()
         {
             Global.techid = "t1";
-            SaveClasses(new[] { "t1", "一班", "20" }, new[] { "t2", "二班", "18" }, new[] { "t1", "三班", "25" });
+            SaveClasses(new[] { "t1", "一班", "20", "7" }, new[] { "t2", "二班", "18", "9" }, new[] { "t1", "三班", "25", "12" });
             TestHost.Load("Main");
 
             string shown = TestHost.Do("call MainCanvas/Menu/Classes Button.onClick", "show MainCanvas/Classes");
@@ -159,13 +160,19 @@ namespace Tests
         {
             Global.techid = "t1";
             Global.classroomname = "gz";
-            SaveClasses(new[] { "t1", "一班", "20" });
+            SaveClasses(new[] { "t1", "一班", "20", "7" }, new[] { "t2", "二班", "18", "9" });
             SaveVolumes("gz");
-            UserData.classroomjsondata = LitJson.JsonMapper.ToObject<LitJson.JsonData[]>("[{\"class_id\":\"7\",\"class_name\":\"一班\"}]");
             TestHost.Load("Main");
 
-            string shown = TestHost.Do("call MainCanvas/Menu/Classes Button.onClick", "call MainCanvas/Classes/Content/Button(Clone) ClassroomBtn.classbtndown", "show MainCanvas/Lessons");
-            Assert.Equal(7, Global.classid);
+            // The other teacher's class is the list's only button then: the second record.
+            const string choose = "call MainCanvas/Classes/Content/Button(Clone) Button.onClick";
+            string shown = TestHost.Do("set Global.techid t2", "call MainCanvas/Menu/Classes Button.onClick", choose, "show MainCanvas/Lessons");
+            Assert.Equal((9, "二班"), (Global.classid, Global.className));
+            Assert.Contains("Lessons/ClassTab/Text \"二班\"", shown);
+
+            shown = TestHost.Do("call MainCanvas/Lessons GameObject.SetActive false", "call MainCanvas/Classes GameObject.SetActive false", "set Global.techid t1",
+                "call MainCanvas/Menu/Classes Button.onClick", choose, "show MainCanvas/Lessons");
+            Assert.Equal((7, "一班"), (Global.classid, Global.className));
             Assert.True(Global.isclass);
             Assert.Contains("Lessons/ClassTab/Text \"一班\"", shown);
             Assert.Contains("Lessons/ReportTab", shown);
@@ -176,6 +183,29 @@ namespace Tests
             TestHost.Do("call MainCanvas/Lessons Screeninglv.btnindex 3");
             Assert.Equal(1, PlayerPrefs.GetInt("gzv1c2"));
             Assert.Equal("GameLoading", Engine.SceneName);
+        }
+
+        /// <summary>Runs the loading bar (game time) until the lesson has opened.</summary>
+        static string Opened(string intro)
+        {
+            TestHost.Advance(3);
+            return TestHost.Show(intro + "/gamemanager/ketanjianjie");
+        }
+
+        [Theory]
+        [InlineData("ykll", "第一课 小星星")]
+        [InlineData("fzg", "第一课 你好非洲鼓")]
+        public void ALessonOfTheListOpensWithItsCourseFile(string room, string name)
+        {
+            Global.classroomname = room;
+            SaveVolumes(room);
+            foreach (string file in Directory.GetFiles(Server.LessonServer.FilesDir, room + "volume1course1*"))
+            {
+                File.Copy(file, Path.Combine(TestHost.Persistent, Path.GetFileName(file)));
+            }
+            TestHost.Load("Main");
+            TestHost.Do("call MainCanvas/Menu/Lessons Button.onClick", "call MainCanvas/Lessons Screeninglv.btnindex 1");
+            Assert.Contains("ketangmingcheng \"" + name + "\"", Opened("MainCanvas"));
         }
 
         [Fact]
@@ -221,6 +251,23 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(TestHost.Persistent, "ykllvolume1course1songslow.OGG")));
             Assert.Equal("ykll", Global.classroomname);
             Assert.Equal("GameLoading", Engine.SceneName);
+        }
+
+        [Theory]
+        [InlineData("Course3", "MainCanvas", "第一课 手风琴你好", "sfqvolume1course1gqtzsong")]
+        [InlineData("Course4", "Canvas", "第一课 唱一唱", "gomp4volume1course1ty")]
+        public void AccordionAndSingAlongOpenTheirFreeLessonAndLockThePaidOne(string course, string canvas, string name, string song)
+        {
+            EnterMain();
+            TestHost.Do("call MainCanvas/Courses/" + course + " CourseBtn.coursebtndown");
+            TestHost.Until(() => GameObject.Find("MainCanvas/Courses/List/Content/Cell1") != null);
+            TestHost.Do("call MainCanvas/Courses/List/Content/Cell1 ScrollIndexCallbacklvbtn.OnBtnDown");
+            Assert.Equal("请到示例课堂小程序购买解锁！", Tip());
+
+            TestHost.Do("call MainCanvas/Courses/List/Content/Cell0 ScrollIndexCallbacklvbtn.OnBtnDown");
+            TestHost.Until(() => Engine.SceneName == "GameLoading");
+            Assert.Contains("ketangmingcheng \"" + name + "\"", Opened(canvas));
+            Assert.Equal(song, GameObject.Find(canvas + "/gamemanager").GetComponent<AudioSource>().clip.name);
         }
 
         [Fact]

@@ -54,6 +54,7 @@ namespace Data
             btnitem.SetActive(true);
             // Shows the class name, then the member count on a new line.
             btnitem.transform.Find("Text").GetComponent<Text>().text = classname + "\n (" + classmblist + "人)";
+            btnitem.GetComponent<ClassroomBtn>().idx = index;
             addlist.Add(btnitem);
         }
 

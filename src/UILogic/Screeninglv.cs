@@ -183,6 +183,7 @@ namespace UILogic
         public void btnindex(int btnindex)
         {
             Global.course = btnindex;
+            RENRITIA.Common.Default_C.coursefilename = Global.classroomname + "volume" + (Global.volumeId + 1) + "course" + btnindex + ".txt";
             if (Global.isclass)
             {
                 // btnindex is 1-based, so the stored key is 0-based. Example: "fzg", volume 1,

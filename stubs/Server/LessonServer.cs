@@ -48,7 +48,8 @@ namespace Server
         {
             new[] { "1", "尤克里里", "ykll" },
             new[] { "2", "非洲鼓", "fzg" },
-            new[] { "3", "手风琴", "sfq" }
+            new[] { "3", "手风琴", "sfq" },
+            new[] { "4", "儿歌弹唱", "gomp4" }
         };
 
         public string Url { get; private set; }

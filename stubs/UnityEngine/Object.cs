@@ -620,6 +620,10 @@ namespace UnityEngine
             {
                 return map.TryGetValue(o, out Object mapped) ? mapped : o;
             }
+            if (value is Events.UnityEvent e)
+            {
+                return e.Copy(v => Remap(v, map));
+            }
             if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
             {
                 Array copy = (Array)array.Clone();

@@ -30,6 +30,19 @@ namespace UnityEngine.Events
                 call();
             }
         }
+
+        /// <summary>Instantiate's copy: a listener that is a method of an object of the copied
+        /// tree calls that object's copy, as Unity's persistent calls do.</summary>
+        internal UnityEvent Copy(System.Func<object, object> remap)
+        {
+            var copy = (UnityEvent)System.Activator.CreateInstance(GetType());
+            foreach (UnityAction call in listeners)
+            {
+                object target = remap(call.Target);
+                copy.listeners.Add(target == call.Target ? call : (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), target, call.Method));
+            }
+            return copy;
+        }
     }
 }
 
