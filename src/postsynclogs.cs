@@ -22,6 +22,7 @@ public class postsynclogs : MonoBehaviour {
         }
         syncjs = JsonUtility.FromJson<syncList>(Global.syncjson);
         DateTime now = DateTime.Now;
+        addjson();
     }
 
     private void addjson()

@@ -94,7 +94,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DisplayObjectRelaysJoinsBoundsWalksAndDrags()
+        public void DisplayObjectRelaysJoinsBoundsWalksAndDragsAlongWithTheMouse()
         {
             var events = new List<string>();
             var piano = Add<DisplayObject>("Piano", null, new Vector3(0, 0, 10));
@@ -118,19 +118,23 @@ namespace Tests
             piano.add("mouseDown", m => piano.gameObject.AddComponent<Dragger>(), EventPhase.BUBBLING_PHASE);
             Engine.MouseButton(new Vector3(-4, 0, 0), true);
             Assert.NotNull(piano.GetComponent<Dragger>());
+            Engine.MouseMove(new Vector3(-1, 3, 0));
+            Assert.Equal(new Vector3(3, 3, 10), piano.transform.position);
             Engine.MouseButton(new Vector3(50, 5, 0), false);
             Assert.Null(piano.GetComponent<Dragger>());
+            Assert.Equal(new Vector3(3, 3, 10), piano.transform.position);
             Assert.Empty(Engine.Errors);
         }
 
         [Fact]
-        public void LoaderItemsLoadInTurnAndAFailedStreamReportsError()
+        public void LoaderItemsLoadInTurnKeepTheirDataAndAFailedStreamReportsError()
         {
             string files = TestHost.Server().Url + "files/";
             var log = new List<string>();
             var list = new LoaderList();
             list.add("complete", m => log.Add("done"));
-            foreach (string name in new[] { "blank.png", "tick.wav" })
+            string[] names = { "blank.png", "tick.wav" };
+            foreach (string name in names)
             {
                 var item = new LoaderItem(files + name);
                 item.add("progress", m => { if (!log.Contains(name)) log.Add(name); });
@@ -147,6 +151,10 @@ namespace Tests
                 Engine.Run(0.03f);
             }
             Assert.Equal(new[] { "blank.png", "blank.png loaded", "tick.wav", "tick.wav loaded", "done" }, log);
+            for (int i = 0; i < names.Length; i++)
+            {
+                Assert.Equal(File.ReadAllBytes(Path.Combine(Server.LessonServer.FilesDir, names[i])), ((ILoader)list.getChildByIndex(i).getData()).bytes);
+            }
             Assert.Equal("404 Not Found", error);
         }
 

@@ -60,48 +60,19 @@ namespace Tests
             Assert.Equal((7777, 4), (host.networkPort, host.maxConnections));
         }
 
-        static byte[] Serialize(mesagesmgr sync, bool initialState)
-        {
-            var writer = new NetworkWriter();
-            sync.OnSerialize(writer, initialState);
-            return writer.ToArray();
-        }
-
-        static mesagesmgr Client(byte[] bytes, bool initialState)
-        {
-            mesagesmgr client = new GameObject("client").AddComponent<mesagesmgr>();
-            client.OnDeserialize(new NetworkReader(bytes), initialState);
-            return client;
-        }
-
         [Fact]
-        public void HostSendsTheDirtyGameStateInBitOrderAndAnotherInstanceReadsItBack()
+        public void WhileTheHostRunsEachSectionChangeSendsOneSyncLineThatAnotherInstanceReadsBack()
         {
-            TestHost.Reset();
-            Global.showgame = Global.gamecode = Global.gameopt = 0;
-            LoadClassroom("ykll");
-            mesagesmgr host = GameObject.Find("Manager_Network").GetComponent<mesagesmgr>();
+            Lesson.Open("ykll", "GameLoading");
+            TestHost.Advance(3);
+            var sent = TestHost.Logged(Lesson.Menu + "menu.nextbtn 3", "wait 0.2", Lesson.Menu + "menu.nextbtn 4", Lesson.Menu + "menu.nextbtn 4", "wait 0.2")
+                .Split('\n').Where(l => l.StartsWith("[sync]"));
 
-            // Only the option changed: mask 2, then 300 packed in two bytes.
-            Global.gameopt = 300;
-            Engine.Frame();
-            byte[] bytes = Serialize(host, false);
-            Assert.Equal(new byte[] { 2, 241, 60 }, bytes);
-            mesagesmgr client = Client(bytes, false);
-            Assert.Equal((0, 300, 0), (client.gameshowSync, client.gameoptSync, client.gamecodevarToSync));
-
-            // Then the lesson level and progress: all three, in bit order show, option, code.
-            Global.showgame = 3;
-            Global.gamecode = 70000;
-            Engine.Frame();
-            bytes = Serialize(host, false);
-            Assert.Equal(new byte[] { 7, 3, 241, 60, 250, 0x70, 0x11, 0x01 }, bytes);
-            client = Client(bytes, false);
-            Assert.Equal((3, 300, 70000), (client.gameshowSync, client.gameoptSync, client.gamecodevarToSync));
-
-            // The initial state carries all three without a mask.
-            client = Client(Serialize(host, true), true);
-            Assert.Equal((3, 300, 70000), (client.gameshowSync, client.gameoptSync, client.gamecodevarToSync));
+            // Section 3 changes all three (mask 7: show 3, option 3, game type 1); section 4 only the show.
+            Assert.Equal(new[] { "[sync] Manager_Network: 07030301", "[sync] Manager_Network: 0104" }, sent);
+            mesagesmgr client = new GameObject("client").AddComponent<mesagesmgr>();
+            client.OnDeserialize(new NetworkReader(System.Convert.FromHexString("07030301")), false);
+            Assert.Equal((3, 3, 1), (client.gameshowSync, client.gameoptSync, client.gamecodevarToSync));
         }
     }
 }

@@ -38,12 +38,18 @@ namespace Tests
         public static void ResetWithExampleAssets()
         {
             Reset();
+            Engine.Reset(ExampleAssets(), Persistent);
+        }
+
+        /// <summary>The example's Assets folder.</summary>
+        public static string ExampleAssets()
+        {
             string dir = AppContext.BaseDirectory;
             while (!Directory.Exists(Path.Combine(dir, "example", "Assets")))
             {
                 dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
             }
-            Engine.Reset(Path.Combine(dir, "example", "Assets"), Persistent);
+            return Path.Combine(dir, "example", "Assets");
         }
 
         static readonly System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object> starting =
@@ -117,6 +123,17 @@ namespace Tests
                 Host.Execute(command, output);
             }
             return output.ToString();
+        }
+
+        /// <summary>What Debug.Log printed while the commands ran.</summary>
+        public static string Logged(params string[] commands)
+        {
+            TextWriter console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            Do(commands);
+            Console.SetOut(console);
+            return log.ToString();
         }
 
         public static string Show(string path = null)

@@ -19,17 +19,6 @@ namespace Tests
             server = TestHost.Server();
         }
 
-        /// <summary>What Debug.Log printed while the commands ran.</summary>
-        static string Logged(params string[] commands)
-        {
-            TextWriter console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            TestHost.Do(commands);
-            Console.SetOut(console);
-            return log.ToString();
-        }
-
         static object Field(Type component, string field)
         {
             Component c = GameObject.Find("Tools").GetComponent(component);
@@ -37,20 +26,24 @@ namespace Tests
         }
 
         [Fact]
-        public void ClassSyncFileIsSavedAndReadBackWhenAsked()
+        public void ClassSyncAppendsTheClassOnEachStartAndTheFileIsReadBackWhenAsked()
         {
             string file = Address.DATA + "Resources/tempjson.json";
+            Assert.True(LoadJson.LoadJsonFromFile() == null && LoadJson.LoadjsonStr() == null);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.Copy(Path.Combine(TestHost.ExampleAssets(), "Resources", "tempjson.json"), file);
             Global.isclass = true;
-            Global.syncjson = "{\"syncType\":1,\"classlist\":[{\"classId\":7,\"className\":\"鼓\"}]}";
+            Global.syncjson = "{\"syncType\":1,\"classlist\":[{\"classId\":7,\"className\":\"鼓\",\"memberList\":[{\"userId\":\"5\"}]}]}";
             try
             {
-                string log = Logged("scene Tools", "wait 0.03");
-                Assert.Equal(7, ((syncList)Field(typeof(postsynclogs), "syncjs")).classlist[0].classId);
-                Assert.True(Field(typeof(ReadJson), "loadjs") == null && LoadJson.LoadJsonFromFile() == null && LoadJson.LoadjsonStr() == null);
+                string log = TestHost.Logged("scene Tools", "wait 0.03");
+                TestHost.Restart("Tools");
+                syncList synced = LoadJson.LoadJsonFromFile();
+                Assert.Equal(new[] { "7 鼓 5", "7 鼓 5" }, Array.ConvertAll(synced.classlist, c => c.classId + " " + c.className + " " + c.memberList[0].userId));
+                Assert.True(Field(typeof(ReadJson), "loadjs") == null && Engine.Errors.Count == 0);
 
                 // test logs a sample in the layout SaveJson writes
-                string sample = Array.Find(log.Split('\n'), l => l.StartsWith("{\"syncType\"")).Trim();
+                string sample = Array.FindLast(log.Split('\n'), l => l.StartsWith("{\"syncType\"")).Trim();
                 GameObject.Find("Tools").GetComponent<postsynclogs>().SaveJson(JsonUtility.FromJson<syncList>(sample));
                 syncList saved = LoadJson.LoadJsonFromFile();
                 Assert.Equal(new[] { 0, 1 }, Array.ConvertAll(saved.classlist, c => c.productType));
@@ -88,10 +81,10 @@ namespace Tests
         /// <summary>Loads the Tools scene and runs until posttest has logged its outcome.</summary>
         static string PostToken(string outcome)
         {
-            string log = Logged("scene Tools");
+            string log = TestHost.Logged("scene Tools");
             for (int i = 0; i < 40 && !log.Contains(outcome); i++)
             {
-                log += Logged("wait 0.1");
+                log += TestHost.Logged("wait 0.1");
             }
             return log;
         }

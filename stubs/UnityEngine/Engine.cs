@@ -1,5 +1,5 @@
 // Stand-in for Unity's player: the frame loop (Start, FixedUpdate, Update, coroutines, Invoke,
-// LateUpdate, end of frame), scenes, Resources, Time, Input, Application, Debug and PlayerPrefs.
+// LateUpdate, UNet's server step, end of frame), scenes, Resources, Time, Input, Application, Debug and PlayerPrefs.
 // `Engine` is the one host-facing class beyond Unity's API: the host (example/, tests) registers
 // scene builders and prefabs, resets the engine and runs frames.
 using System;
@@ -137,6 +137,7 @@ namespace UnityEngine
                 }
             }
             Behaviours(mb => mb.started).ForEach(mb => CallIfActive(mb, "LateUpdate"));
+            Networking.NetworkServer.Update();
             ResumeCoroutines(true);
             foreach (Object o in destroyQueue.ToList())
             {
@@ -191,6 +192,13 @@ namespace UnityEngine
             Input.leftChange = down ? 1 : -1;
             Frame();
             Input.leftChange = 0;
+        }
+
+        /// <summary>Moves the mouse to a screen point, no button change, for one frame.</summary>
+        public static void MouseMove(Vector3 position)
+        {
+            Input.mouse = position;
+            Frame();
         }
 
         /// <summary>Runs an action on the main thread in the next frame (for stand-ins whose work

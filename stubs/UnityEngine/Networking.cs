@@ -2,7 +2,7 @@
 // parts of UNet that the project's sync script uses: NetworkBehaviour with sync vars and dirty
 // bits, NetworkWriter/NetworkReader with UNet's packed uint32 encoding, NetworkServer and a
 // NetworkManager, kept across scene loads, whose StartServer makes the server active. There is no
-// transport: nothing is sent to clients.
+// transport: the server step prints what it would send to clients.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -87,7 +87,7 @@ namespace UnityEngine.Networking
 
     public class NetworkBehaviour : MonoBehaviour
     {
-        private uint dirtyBits;
+        internal uint dirtyBits;
 
         public bool isServer
         {
@@ -248,6 +248,25 @@ namespace UnityEngine.Networking
         public static bool localClientActive
         {
             get { return false; }
+        }
+
+        /// <summary>The server step, each frame while active: each NetworkBehaviour with dirty bits
+        /// is serialized, printed as "[sync] object: hex" (nothing listens) and its bits cleared.</summary>
+        internal static void Update()
+        {
+            foreach (GameObject go in active ? Engine.objects.ToArray() : new GameObject[0])
+            {
+                foreach (NetworkBehaviour nb in go.GetComponents<NetworkBehaviour>())
+                {
+                    if (nb.dirtyBits != 0)
+                    {
+                        var writer = new NetworkWriter();
+                        nb.OnSerialize(writer, false);
+                        Debug.Log("[sync] " + nb.name + ": " + Convert.ToHexString(writer.ToArray()));
+                        nb.dirtyBits = 0;
+                    }
+                }
+            }
         }
     }
 

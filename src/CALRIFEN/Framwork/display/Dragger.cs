@@ -58,6 +58,8 @@ namespace CALRIFEN.Framwork.display
 
 		void drag()
 		{
+			Vector3 curScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, ScreenSpace.z);
+			this.gameObject.transform.position = Camera.main.ScreenToWorldPoint(curScreenSpace) + offset;
 		}
 	}
 

@@ -30,6 +30,7 @@ namespace CALRIFEN.Framwork.loading
 		{
 			stream.@remove("complete", onComplete);
 			stream.@remove("progress", onProgress);
+			setData(stream.www);
 			notify(new Message("complete"));
 		}
 
