@@ -236,8 +236,8 @@ public class FZGplaygamemgr : MonoBehaviour {
     public void jxdgliftbtn(int index)
     {
         // index is the step, -1, 0 or +1. The new position is checked before it is stored, and the
-        // left or right arrow is hidden at either end. Example: with b = 4, stepping from 2 by +1
-        // reaches 3, which equals b - 1, so the right arrow is hidden.
+        // left or right arrow is hidden at either end (both for one page). Example: with b = 4,
+        // stepping from 2 by +1 reaches 3, which equals b - 1, so the right arrow is hidden.
         jxdgl.SetActive(true);
         jxdgr.SetActive(true);
         int a = 0;
@@ -252,14 +252,9 @@ public class FZGplaygamemgr : MonoBehaviour {
         {
             jxdgl.SetActive(false);
         }
-        else if (Syllabusindex + index == b - 1)
+        if (Syllabusindex + index == b - 1)
         {
             jxdgr.SetActive(false);
-        }
-        else
-        {
-            jxdgl.SetActive(true);
-            jxdgr.SetActive(true);
         }
         Syllabusindex += index;
 
@@ -301,11 +296,12 @@ public class FZGplaygamemgr : MonoBehaviour {
                     Texture2D txture = (Texture2D)SyllabusTextureList[i];
                     sclist[2].GetComponent<Image>().sprite = Sprite.Create(txture, new Rect(0, 0, txture.width, txture.height), new Vector2(0.5f, 0.5f));
                     // A count above zero means the entry has sub-pages. The arrow strip is shown
-                    // and the current page is redrawn with a zero step.
+                    // and its first page is drawn with a zero step.
                     if (SyllabusIntarr[i] > 0)
                     {
                         jxdgliftlist.SetActive(true);
                         listindex = i;
+                        Syllabusindex = 0;
                         jxdgliftbtn(0);
                     }
                     else

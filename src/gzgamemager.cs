@@ -414,20 +414,15 @@ public class gzgamemager : MonoBehaviour
         {
             leftindex += SyllabusIntarr[(i)];
         }
-        // Arrow checks use the position after the step. The index itself is not clamped, so bounds
-        // rely on the hidden arrows.
+        // Arrow checks use the position after the step (a one-page entry hides both). The index
+        // itself is not clamped, so bounds rely on the hidden arrows.
         if ((Syllabusindex + index) == 0)
         {
             lrlist[0].SetActive(false);
         }
-        else if ((Syllabusindex + index) == rightindex - 1)
+        if ((Syllabusindex + index) == rightindex - 1)
         {
             lrlist[1].SetActive(false);
-        }
-        else
-        {
-            lrlist[0].SetActive(true);
-            lrlist[1].SetActive(true);
         }
         Syllabusindex += index;
         Texture2D textu = (Texture2D)JX[(leftindex + Syllabusindex)];//转换类型
@@ -480,7 +475,8 @@ public class gzgamemager : MonoBehaviour
                         {
                             rightlist.SetActive(true);
                             listindex = ti;
-                            // A step of 0 redraws the slide at the current Syllabusindex.
+                            // A step of 0 draws the entry's first slide.
+                            Syllabusindex = 0;
                             ztjxrightbtn(0);
                         }
                         else

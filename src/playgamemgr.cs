@@ -309,19 +309,14 @@ public class playgamemgr : MonoBehaviour
         }
 
         // Arrows are chosen before Syllabusindex is updated, so the page being moved to decides
-        // which arrow hides.
+        // which arrow hides (both on a one-page entry).
         if (Syllabusindex + index == 0)
         {
             jxdgl.SetActive(false);
         }
-        else if (Syllabusindex + index == tmpvalue - 1)
+        if (Syllabusindex + index == tmpvalue - 1)
         {
             jxdgr.SetActive(false);
-        }
-        else
-        {
-            jxdgl.SetActive(true);
-            jxdgr.SetActive(true);
         }
         Syllabusindex += index;
         Texture2D tmp2d = (Texture2D)JX[allcount + Syllabusindex];
@@ -348,7 +343,8 @@ public class playgamemgr : MonoBehaviour
                 {
                     jxdgliftlist.SetActive(true);
                     listindex = randomint;
-                    // jxdgliftbtn(0) shows the current sub-page without stepping.
+                    // A newly chosen entry opens on its first sub-page.
+                    Syllabusindex = 0;
                     jxdgliftbtn(0);
                 }
                 else

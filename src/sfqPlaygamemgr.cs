@@ -133,19 +133,14 @@ public class sfqPlaygamemgr : MonoBehaviour
             nums += SyllabusIntarr[i];
         }
         // Syllabusindex + index is the new position within the current theme. The left arrow hides
-        // at 0 and the right arrow at the last picture, maxnums - 1.
+        // at 0 and the right arrow at the last picture, maxnums - 1 (both for one picture).
         if (Syllabusindex + index == 0)
         {
             jxdgl.SetActive(false);
         }
-        else if (Syllabusindex + index == maxnums - 1)
+        if (Syllabusindex + index == maxnums - 1)
         {
             jxdgr.SetActive(false);
-        }
-        else
-        {
-            jxdgl.SetActive(true);
-            jxdgr.SetActive(true);
         }
         Syllabusindex += index;
         // The cast needs the stored texture to be a Texture2D. An out-of-range position throws
@@ -163,12 +158,13 @@ public class sfqPlaygamemgr : MonoBehaviour
             {
                 Texture2D tp = (Texture2D)SyllabusTextureList[i];
                 sclist[2].GetComponent<Image>().sprite = Sprite.Create(tp, new Rect(0, 0, tp.width, tp.height), new Vector2(0.5f, 0.5f));
-                // Themes with pictures show the arrow list and open at the current Syllabusindex.
+                // Themes with pictures show the arrow list and open at their first picture.
                 // Themes without pictures reset both indices.
                 if (SyllabusIntarr[i] > 0)
                 {
                     jxdgliftlist.SetActive(true);
                     listindex = i;
+                    Syllabusindex = 0;
                     jxdgliftbtn(0);
                 }
                 else

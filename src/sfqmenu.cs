@@ -94,11 +94,11 @@ public class sfqmenu : MonoBehaviour
     }
 
     /// <summary>
-    /// With no video the video section is skipped, so entry 2 opens section 3.
+    /// With no video the video section is skipped, so entry 1 opens section 2.
     /// </summary>
     public void nextbtn(int num)
     {
-        if (num == 2)
+        if (num == 1)
         {
             if (RENRITIA.Common.Default_C.vediourl.Length <= 0)
             {

@@ -103,6 +103,7 @@ public class singleaudio : MonoBehaviour
                 Debug.Log(gmgr.GetComponent<AudioSource>().isPlaying);
                 slowimg.sprite = playico;
                 istime = false;
+                pint = 0;
                 timetext.text = "00:00";
             }
         }

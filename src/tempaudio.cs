@@ -150,6 +150,7 @@ public class tempaudio : MonoBehaviour
         // FixedUpdate.
         mic.StartRecordAudio();
         gmgr.GetComponent<AudioSource>().Play();
+        T = 0;
         istime = true;
     }
 
@@ -157,6 +158,7 @@ public class tempaudio : MonoBehaviour
     {
         if (istime)
         {
+            Timer2();
             // When playback ends on its own, the display resets and recording stops.
             if (!gmgr.GetComponent<AudioSource>().isPlaying)
             {

@@ -55,6 +55,30 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSongsClockCountsEachPlayFromZeroAndTheAccordionMenuWithoutAVideoReachesTheSyllabus()
+        {
+            const string play = "MainCanvas/gamemanager/jiezou/bofang";
+            AudioSource song = Lesson.At("").GetComponent<AudioSource>();
+            TestHost.Do(M + "fzgmenu.nextbtn 3");
+            for (int n = 0; n < 2; n++)
+            {
+                TestHost.Do("call " + play + " tempaudio.OnPlayAudio");
+                for (int i = 0; i < 300 && !song.isPlaying; i++)
+                {
+                    Engine.Frame();
+                }
+                TestHost.Advance(1.1f);
+                Assert.Contains(play + "/time \"00:01\"", TestHost.Show(play));
+                TestHost.Advance(0.5f);
+                Assert.Contains(play + "/time \"00:00\"", TestHost.Show(play));
+            }
+
+            Lesson.Open("sfq", "sfq");
+            TestHost.Do(M + "sfqmenu.nextbtn 2");
+            Assert.NotNull(Lesson.At(Lesson.Syllabus));
+        }
+
+        [Fact]
         public void MenuTogglesItsSidePanelsAndOpeningTheListClosesThem()
         {
             TestHost.Do(M + "fzgmenu.gqtz", M + "fzgmenu.gwhy", M + "fzgmenu.jxdg");

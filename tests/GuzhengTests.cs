@@ -144,6 +144,13 @@ namespace Tests
 
             TestHost.Advance(0.3f);
             Assert.Equal(new[] { "unchosen", "unchosen", "unchosen", "chosen" }, Find("zhutijiaoxue/Liftbtnlist").transform.Cast<Transform>().Select(t => t.GetComponent<Image>().sprite.name));
+
+            // Another entry opens on its first page; a one-page entry shows no arrow.
+            TestHost.Do(M + "ztjxrightbtn 1");
+            Entry("zhutijiaoxue/Liftbtnlist", 2);
+            Assert.Equal((2, 2), Picture("zhutijiaoxue"));
+            Entry("zhutijiaoxue/Liftbtnlist", 1);
+            Assert.Equal(((1, 2), (false, false)), (Picture("zhutijiaoxue"), Arrows()));
         }
 
         [Fact]
@@ -248,6 +255,8 @@ namespace Tests
             TestHost.Advance(3.1f);
             Assert.Null(Playing());
             Assert.Contains(s + "/Time \"00:00\"", TestHost.Show(s));
+            TestHost.Do("call " + s + " singleaudio.btnisplay");
+            Assert.Equal("gzsong2slow", Playing());
         }
 
         [Fact]

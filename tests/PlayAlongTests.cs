@@ -210,12 +210,12 @@ namespace Tests
             Transform balls = Lesson.At("kaixinyike/jiezou/daoshu").transform;
             AudioSource source = Lesson.At("").GetComponent<AudioSource>();
 
-            TestHost.Do("call " + R + "/kuai Button.onClick");
+            TestHost.Do("call " + R + "/BG/kuai Button.onClick");
             Assert.Equal("ykllvolume1course1songfast", source.clip.name);
-            Assert.Equal("stop", Sprite(R + "/kuai"));
-            TestHost.Do("call " + R + "/man Button.onClick");
+            Assert.Equal("stop", Sprite(R + "/BG/kuai"));
+            TestHost.Do("call " + R + "/BG/man Button.onClick");
             Assert.Equal("ykllvolume1course1songslow", source.clip.name);
-            Assert.Equal(new[] { "play", "stop" }, new[] { Sprite(R + "/kuai"), Sprite(R + "/man") });
+            Assert.Equal(new[] { "play", "stop" }, new[] { Sprite(R + "/BG/kuai"), Sprite(R + "/BG/man") });
             start = Time.time - source.time;
 
             // Beats of 0.08 s after a bar's lead-in counted by the two balls; two beats a row.
@@ -234,9 +234,9 @@ namespace Tests
             Assert.False(balls.GetChild(1).gameObject.activeSelf);
             Assert.Equal(new[] { 1f, 0f }, fills.Select(f => f.fillAmount));
 
-            TestHost.Do("call " + R + "/man Button.onClick");
+            TestHost.Do("call " + R + "/BG/man Button.onClick");
             Assert.False(source.isPlaying);
-            Assert.Equal(new[] { "play", "play" }, new[] { Sprite(R + "/kuai"), Sprite(R + "/man") });
+            Assert.Equal(new[] { "play", "play" }, new[] { Sprite(R + "/BG/kuai"), Sprite(R + "/BG/man") });
             Assert.Equal("00:00", GameObject.Find(R + "/time").GetComponent<Text>().text);
         }
     }

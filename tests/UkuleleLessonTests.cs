@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using RENRITIA.Common;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,11 +25,6 @@ namespace Tests
             Default_C.coursefilename = type + "volume1course1.txt";
             Default_C.coursetype = Global.classroomname = type;
             Global.classid = 7;
-            // Static: kept across loads.
-            foreach (System.Type t in new[] { typeof(playgamemgr), typeof(FZGplaygamemgr), typeof(sfqPlaygamemgr) })
-            {
-                t.GetField("Syllabusindex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
-            }
             TestHost.Load(scene);
         }
 
@@ -103,6 +97,19 @@ namespace Tests
             Assert.Equal(3, Lesson.Width(S));
             TestHost.Advance(0.3f);
             Assert.Equal(new[] { "normal", "normal", "chosen" }, lift.Select(t => t.GetComponent<Image>().sprite.name));
+        }
+
+        [Fact]
+        public void EachLessonOpensAChosenEntryOnItsFirstPageAndAOnePageEntryWithoutArrows()
+        {
+            foreach (var (type, scene, mgr) in new[] { ("ykll", "Lobby_Game", "playgamemgr"), ("fzg", "feizhougu", "FZGplaygamemgr"), ("sfq", "sfq", "sfqPlaygamemgr") })
+            {
+                Lesson.Open(type, scene);
+                TestHost.Do(P + mgr + ".lvshow " + (type == "ykll" ? 1 : 2), P + mgr + ".jxdgliftbtn 1");
+                Lesson.Lift("jiaoxuedagang")[2].GetComponent<liftbtnitemevent>().setchang();
+                Assert.Equal(3, Lesson.Width(S));
+                Assert.True(Lesson.At(S + "/jxdgliftlist") && !Lesson.At(S + "/jxdgliftlist/jxdgl") && !Lesson.At(S + "/jxdgliftlist/jxdgr"));
+            }
         }
 
         [Fact]

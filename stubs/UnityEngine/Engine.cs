@@ -120,8 +120,11 @@ namespace UnityEngine
             while (fixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 fixedTime += Time.fixedDeltaTime;
+                // As in Unity, deltaTime is the fixed step inside FixedUpdate.
+                Time.deltaTime = Time.fixedDeltaTime;
                 Behaviours(mb => mb.started).ForEach(mb => CallIfActive(mb, "FixedUpdate"));
             }
+            Time.deltaTime = dt;
             Behaviours(mb => mb.started).ForEach(mb => CallIfActive(mb, "Update"));
             while (mainThread.TryDequeue(out Action action))
             {
