@@ -1,4 +1,4 @@
-// The typed commands of the start: show, type, call, key, wait, scene.
+// The typed commands of the start: show, type, call, key, mouse, wait, scene.
 using System;
 using System.IO;
 using System.Linq;
@@ -47,6 +47,18 @@ namespace Example
                         break;
                     case "wait":
                         Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                        break;
+                    case "mouse":
+                        string[] mouse = words[2].Split(' ');
+                        var at = new Vector3(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(mouse[0], System.Globalization.CultureInfo.InvariantCulture), 0);
+                        if (mouse[1] == "move")
+                        {
+                            Engine.MouseMove(at);
+                        }
+                        else
+                        {
+                            Engine.MouseButton(at, mouse[1] == "down");
+                        }
                         break;
                     case "set":
                         SetStatic(words[1], words.Length > 2 ? words[2] : string.Empty);

@@ -30,7 +30,7 @@ namespace Example
             SceneManager.LoadScene("Login");
             Engine.Frame();
             Engine.Frame();
-            Console.WriteLine("lessons at " + url + "; commands: show [path], type <path> <text>, call <path> <Component>.<method> [arg], key <k>, wait <seconds>, scene <name>, quit");
+            Console.WriteLine("lessons at " + url + "; commands: show [path], type <path> <text>, call <path> <Component>.<method> [arg], key <k>, mouse <x> <y> down|move|up, wait <seconds>, scene <name>, quit");
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {

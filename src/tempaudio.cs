@@ -151,6 +151,8 @@ public class tempaudio : MonoBehaviour
         mic.StartRecordAudio();
         gmgr.GetComponent<AudioSource>().Play();
         T = 0;
+        totalTime = 0;
+        timetext.text = "00:00";
         istime = true;
     }
 

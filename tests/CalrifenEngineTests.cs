@@ -17,20 +17,6 @@ namespace Tests
     [Collection("engine")]
     public class CalrifenEngineTests
     {
-        /// <summary>The app's behaviour for Boot; one Boot for the run, as a second would route twice.</summary>
-        class BootHost : MonoBehaviour
-        {
-            static Boot boot;
-
-            void Awake()
-            {
-                boot = boot ?? new Boot(this);
-                Boot.behaviour = this;
-            }
-
-            void Update() => boot.Update();
-        }
-
         readonly GameObject host;
 
         public CalrifenEngineTests()
@@ -38,7 +24,7 @@ namespace Tests
             TestHost.Reset();
             new GameObject("Main Camera").AddComponent<Camera>();
             host = new GameObject("Boot");
-            host.AddComponent<BootHost>();
+            host.AddComponent<Example.BootOwner>();
         }
 
         static T Add<T>(string name, Transform parent, Vector3 position) where T : Component
@@ -91,6 +77,20 @@ namespace Tests
             }
             Assert.Equal(new[] { "stage1Skin", "board1Skin", "skin1Skin", "skin2Skin", "skin3Skin", "board3Skin", "stage3Skin",
                 "stage1", "stage2", "stage3", "stage1Skin", "board1Skin", "skin1Skin", "skin2Skin" }, route);
+        }
+
+        [Fact]
+        public void TheExampleSceneDragsAKeyLoadsTheServersFilesAndPlaysTheSound()
+        {
+            string files = TestHost.Server().Url + "files/";
+            string log = TestHost.Logged("scene Calrifen", "wait 0.1", "mouse 10 0 down", "mouse 12 1 move", "mouse 14.5 2.5 move", "mouse 14.5 2.5 up", "mouse 50 50 down");
+            TestHost.Until(() => (log += TestHost.Logged("wait 0.1")).Contains("tick.wav:") && log.Contains("sound ended"));
+            Assert.Contains("[calrifen] mouseDown KeyA\n", log);
+            Assert.Contains("drag KeyA (12.0, 1.0, 5.0)\n[calrifen] drag KeyA (14.5, 2.5, 5.0)\n[calrifen] mouseUp KeyA (14.5, 2.5, 5.0)\n[calrifen] mouseDown\n", log);
+            long Size(string name) => new FileInfo(Path.Combine(Server.LessonServer.FilesDir, name)).Length;
+            Assert.Contains("[calrifen] loaded " + files + "blank.png: " + Size("blank.png") + " bytes\n[calrifen] loaded " + files + "tick.wav: " + Size("tick.wav") + " bytes", log);
+            Assert.Contains("[calrifen] sound playing", log);
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]

@@ -60,15 +60,23 @@ namespace Tests
             const string play = "MainCanvas/gamemanager/jiezou/bofang";
             AudioSource song = Lesson.At("").GetComponent<AudioSource>();
             TestHost.Do(M + "fzgmenu.nextbtn 3");
-            for (int n = 0; n < 2; n++)
+            for (int n = 0; n < 3; n++)
             {
                 TestHost.Do("call " + play + " tempaudio.OnPlayAudio");
                 for (int i = 0; i < 300 && !song.isPlaying; i++)
                 {
                     Engine.Frame();
                 }
-                TestHost.Advance(1.1f);
+                TestHost.Advance(0.95f);
+                Assert.Contains(play + "/time \"00:00\"", TestHost.Show(play));
+                TestHost.Advance(0.15f);
                 Assert.Contains(play + "/time \"00:01\"", TestHost.Show(play));
+                if (n == 1)
+                {
+                    // Stopped at 00:01: the next play counts from 00:00 again.
+                    TestHost.Do("call " + play + " tempaudio.OnPlayAudio");
+                    continue;
+                }
                 TestHost.Advance(0.5f);
                 Assert.Contains(play + "/time \"00:00\"", TestHost.Show(play));
             }
