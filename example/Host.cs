@@ -50,7 +50,7 @@ namespace Example
                         break;
                     case "mouse":
                         string[] mouse = words[2].Split(' ');
-                        var at = new Vector3(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(mouse[0], System.Globalization.CultureInfo.InvariantCulture), 0);
+                        var at = new Vector3((float)Argument(words[1], typeof(float)), (float)Argument(mouse[0], typeof(float)), 0);
                         if (mouse[1] == "move")
                         {
                             Engine.MouseMove(at);
