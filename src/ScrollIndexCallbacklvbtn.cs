@@ -35,8 +35,12 @@ public class ScrollIndexCallbacklvbtn: MonoBehaviour
     public void loadimgdown(Action OnFinish)
     {
         DMImgLoad.AsyncImageDownload asyncDownloadImg = DMImgLoad.AsyncImageDownload.CreateSingleton(url);
+        string wanted = url;
         asyncDownloadImg.SetAsyncImage((arg) =>
         {
+            // A cell given another course meanwhile keeps that course's cover.
+            if (wanted != url)
+                return;
             Texture2D wd = arg.texture;
             // The sprite covers the whole texture, with its pivot at the bottom-left corner (0,0).
             Sprite spriten = Sprite.Create(wd, new Rect(0, 0, wd.width, wd.height), new Vector2(0, 0));

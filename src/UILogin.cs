@@ -251,8 +251,17 @@ public class UILogin : MonoBehaviour {
 			loadevt.arguments.Add ("loadbool", false);
 			EventManager.instance.dispatchEvent (loadevt);
         }catch(Exception){
-
+            failed();
         }
+    }
+
+    // No reply (a network failure) or one that cannot be read: the spinner goes and the user is told.
+    void failed()
+    {
+        UILogicMgr.Instance.ShowTip("请求失败，请重试");
+        CustomEventObj loadevt = new CustomEventObj(CustomEventObj.Loading);
+        loadevt.arguments.Add("loadbool", false);
+        EventManager.instance.dispatchEvent(loadevt);
     }
 
     public void OnwechatLoginPostRequest(string id)
@@ -272,6 +281,11 @@ public class UILogin : MonoBehaviour {
 		CustomEventObj loadevt = new CustomEventObj(CustomEventObj.Loading);
 		loadevt.arguments.Add ("loadbool", false);
 		EventManager.instance.dispatchEvent (loadevt);
+        if (response == null)
+        {
+            failed();
+            return;
+        }
         JsonData jd = JsonMapper.ToObject(response.DataAsText);
         
         if ((int)jd["code"] != 0)
@@ -361,6 +375,11 @@ public class UILogin : MonoBehaviour {
     //绑定手机返回
     void OnbandingRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            failed();
+            return;
+        }
         JsonData jd = JsonMapper.ToObject(response.DataAsText);
         if ((int)jd["code"] == 0)
         {
@@ -395,6 +414,11 @@ public class UILogin : MonoBehaviour {
     //重置密码返回
     void OnresetpasswordRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            failed();
+            return;
+        }
         JsonData jd = JsonMapper.ToObject(response.DataAsText);
         if ((int)jd["code"] == 0)
         {
@@ -451,6 +475,11 @@ public class UILogin : MonoBehaviour {
     //新建孩子返回
     void OncreationRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            failed();
+            return;
+        }
         JsonData jd = JsonMapper.ToObject(response.DataAsText);
         if ((int)jd["code"] == 0)
         {
@@ -480,8 +509,23 @@ public class UILogin : MonoBehaviour {
 
     void OngetUserlistRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            failed();
+            return;
+        }
         Debug.Log(response.DataAsText);
-        JsonData[] jdd =JsonMapper.ToObject<JsonData[]>(response.DataAsText);
+        JsonData[] jdd;
+        try
+        {
+            // An error reply is an object, not the list.
+            jdd = JsonMapper.ToObject<JsonData[]>(response.DataAsText);
+        }
+        catch (Exception)
+        {
+            failed();
+            return;
+        }
 		RENRITIA.Common.UserData.jsondata = jdd;
 		
 
@@ -537,6 +581,11 @@ public class UILogin : MonoBehaviour {
     //取验证码返回
     void OnVcodeRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            failed();
+            return;
+        }
         Debug.Log(response.DataAsText);
         JsonData jd = JsonMapper.ToObject(response.DataAsText);
         if ((int)jd["code"] == 0)

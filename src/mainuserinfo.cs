@@ -83,10 +83,10 @@ public class mainuserinfo : UIBase
             tg[0].isOn = false;
             tg[1].isOn = true;
         }
-        // The default DateTime string is cut to 10 characters, then split on space, e.g. "3/5/2015
-        // 12:00:00 AM" -> "3/5/2015 1" -> "3/5/2015". The slash split below expects month/day/year
-        // order.
-        string datatime = GetTime(UserData.jsondata[Default_C.useridx]["birthday"].ToString()).ToString().Substring(0, 10);
+        // The date is written month/day/year whatever the device's culture, cut to 10 characters,
+        // then split on space, e.g. "3/5/2015 00:00:00" -> "3/5/2015 0" -> "3/5/2015". The slash
+        // split below expects that order.
+        string datatime = GetTime(UserData.jsondata[Default_C.useridx]["birthday"].ToString()).ToString("M/d/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture).Substring(0, 10);
         string[] time = System.Text.RegularExpressions.Regex.Split(datatime, " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         string[] timeday = System.Text.RegularExpressions.Regex.Split(time[0], "/", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
@@ -131,7 +131,8 @@ public class mainuserinfo : UIBase
     /// </summary>
     public static System.DateTime GetTime(string timeStamp)
     {
-        System.DateTime dtStart = System.TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
+        // No time-zone conversion, as GetTimeStamp writes it, so a saved birthday reads back the same.
+        System.DateTime dtStart = new System.DateTime(1970, 1, 1);
         long lTime = long.Parse(timeStamp + "0000000");
         System.TimeSpan toNow = new System.TimeSpan(lTime);
         return dtStart.Add(toNow);
@@ -186,6 +187,11 @@ public class mainuserinfo : UIBase
         CustomEventObj et = new CustomEventObj(CustomEventObj.Loading);
         et.arguments.Add("loadbool", false);
         EventManager.instance.dispatchEvent(et);
+        if (response == null)
+        {
+            UILogicMgr.Instance.ShowTip("请求失败，请重试");
+            return;
+        }
         JsonData itemData = JsonMapper.ToObject(response.DataAsText);
         if ((int)itemData["code"] == 0)
         {
@@ -210,6 +216,11 @@ public class mainuserinfo : UIBase
 
     void OngetUserlistRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        if (response == null)
+        {
+            UILogicMgr.Instance.ShowTip("请求失败，请重试");
+            return;
+        }
         // Replaces the whole cached list; Default_C.useridx keeps indexing the new array.
         JsonData[] userList = JsonMapper.ToObject<JsonData[]>(response.DataAsText);
         UserData.jsondata = userList;

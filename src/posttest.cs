@@ -46,5 +46,6 @@ public class posttest : MonoBehaviour {
             Debug.Log(www.downloadHandler.text);
             byte[] results = www.downloadHandler.data;
         }
+        www.Dispose();
     }
 }

@@ -26,7 +26,7 @@ public class saveunetsetting : MonoBehaviour
             PlayerPrefs.SetInt("unetport", 6666);
             PlayerPrefs.SetString("unetpassword", string.Empty);
             PlayerPrefs.SetInt("unetmaxcount", 30);
-
+            reset();
         }
         else
         {

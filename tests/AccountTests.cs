@@ -151,6 +151,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ARequestWithNoReplyHidesTheSpinnerAndSaysSo()
+        {
+            server.Dispose();
+            void Fails(params string[] commands)
+            {
+                TestHost.Do(commands);
+                Assert.Contains("Loading/Spinner", TestHost.Show());
+                TestHost.Until(() => !TestHost.Show().Contains("Spinner"));
+                Assert.Contains("MainCanvas/Tips(Clone)/Text \"请求失败，请重试\"", TestHost.Show());
+            }
+            Fails("type MainCanvas/Panel/LoginForm/Username " + Phone, "type MainCanvas/Panel/LoginForm/Password 123456", "call MainCanvas/Panel UILogin.OnBtnLogin");
+            Fails("call MainCanvas/Panel UILogin.getuserlist");
+            Fails("call MainCanvas/Panel/BTN LoginMgr.wjmm", "type MainCanvas/Panel/ResetForm/Password1 new1", "type MainCanvas/Panel/ResetForm/Password2 new1",
+                "call MainCanvas/Panel UILogin.resetpassword");
+            Fails("call MainCanvas/Panel/BTN LoginMgr.setwechat", "type MainCanvas/Panel/WeChat/Password1 abc", "type MainCanvas/Panel/WeChat/Password2 abc",
+                "call MainCanvas/Panel UILogin.bandingtel");
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void LogoutPostsTheLogAndShowsTheFormWithThePhone()
         {
             SignIn("123456");

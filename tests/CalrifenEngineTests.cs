@@ -83,8 +83,14 @@ namespace Tests
         public void TheExampleSceneDragsAKeyLoadsTheServersFilesAndPlaysTheSound()
         {
             string files = TestHost.Server().Url + "files/";
-            string log = TestHost.Logged("scene Calrifen", "wait 0.1", "mouse 10 0 down", "mouse 12 1 move", "mouse 14.5 2.5 move", "mouse 14.5 2.5 up", "mouse 50 50 down");
-            TestHost.Until(() => (log += TestHost.Logged("wait 0.1")).Contains("tick.wav:") && log.Contains("sound ended"));
+            // All that is printed, the waits of Until included.
+            var output = new StringWriter();
+            TextWriter console = System.Console.Out;
+            System.Console.SetOut(output);
+            TestHost.Do("scene Calrifen", "wait 0.1", "mouse 10 0 down", "mouse 12 1 move", "mouse 14.5 2.5 move", "mouse 14.5 2.5 up", "mouse 50 50 down");
+            TestHost.Until(() => output.ToString().Contains("tick.wav:") && output.ToString().Contains("sound ended"));
+            System.Console.SetOut(console);
+            string log = output.ToString();
             Assert.Contains("[calrifen] mouseDown KeyA\n", log);
             Assert.Contains("drag KeyA (12.0, 1.0, 5.0)\n[calrifen] drag KeyA (14.5, 2.5, 5.0)\n[calrifen] mouseUp KeyA (14.5, 2.5, 5.0)\n[calrifen] mouseDown\n", log);
             long Size(string name) => new FileInfo(Path.Combine(Server.LessonServer.FilesDir, name)).Length;
@@ -123,6 +129,12 @@ namespace Tests
             Engine.MouseButton(new Vector3(50, 5, 0), false);
             Assert.Null(piano.GetComponent<Dragger>());
             Assert.Equal(new Vector3(3, 3, 10), piano.transform.position);
+
+            Object.Destroy(piano.gameObject);
+            Engine.Frame();
+            int updates = events.Count;
+            Engine.Frame();
+            Assert.Equal(updates, events.Count);
             Assert.Empty(Engine.Errors);
         }
 
@@ -177,6 +189,14 @@ namespace Tests
             stream.load(url + "index.php/Caldalia/Oauth/token", form.data, form.headers);
             Engine.Frame();
             Assert.Equal(new[] { true, true, true }, new[] { replies[0].Contains("PNG"), replies[1].Contains("access_token"), replies[2].Contains("access_token") });
+
+            string error = null;
+            stream.add("error", m => error = (string)m.getData());
+            stream.dispose();
+            stream.load(url + "files/missing.png");
+            Engine.Frame();
+            Assert.Contains("404", error);
+            Assert.Equal(3, replies.Count);
         }
 
         [Fact]

@@ -57,6 +57,16 @@ namespace Tests
             File.WriteAllBytes(cached, new Texture2D(2, 2).EncodeToPNG());
             TestHost.Do("call MainCanvas/MainUserinfo(Clone) mainuserinfo.OnBtnClose", "wait 0.4", "call MainCanvas/Top/UserInfo Button.onClick", "wait 0.2");
             Assert.Equal(2, Avatar().sprite.texture.width);
+
+            // A device that writes dates year/month/day shows the same birthday; an avatar that
+            // fails to download is not cached.
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("zh-CN");
+            string missing = server.Url + "files/missing.png";
+            UserData.jsondata[0]["avartar_url"] = missing;
+            TestHost.Do("call MainCanvas/MainUserinfo(Clone) mainuserinfo.OnBtnClose", "wait 0.4", "call MainCanvas/Top/UserInfo Button.onClick");
+            Assert.Contains("MainUserinfo(Clone)/Birthday \"2015年1月1日\"", TestHost.Show());
+            TestHost.Until(() => Avatar().sprite != null);
+            Assert.False(File.Exists(Path.Combine(TestHost.Persistent, "ImageCache", missing.GetHashCode().ToString())));
         }
 
         [Fact]
@@ -77,6 +87,12 @@ namespace Tests
             Assert.Equal(8, PngWidth(server.Uploads("index.php/Dmkid/Kid/editKid").Single()["photo"]));
             Assert.Contains("Top/UserInfo/Image/Text \"小明明\"", TestHost.Show());
             Assert.Equal("小明明", server.KidNames(Phone)[0]);
+
+            server.Dispose();
+            TestHost.Do("call MainCanvas/MainUserinfo(Clone) mainuserinfo.userinfoupload");
+            TestHost.Until(() => !TestHost.Show().Contains("Spinner"));
+            Assert.Equal("请求失败，请重试", Tip());
+            Assert.Empty(Engine.Errors);
 
             TestHost.Do("call MainCanvas/MainUserinfo(Clone) mainuserinfo.swapuser");
             Assert.Equal("Login", Engine.SceneName);
@@ -232,6 +248,11 @@ namespace Tests
             Assert.Equal(2, Global.course);
             Assert.False(PlayerPrefs.HasKey("ykllv0c1"));
             Assert.Equal("GameLoading", Engine.SceneName);
+
+            // Back from a lesson of the second volume to the lesson list: that volume is shown again.
+            TestHost.Do("set Global.volumeId 1", "set Global.isclassback 1", "scene Main", "wait 0.1", "call MainCanvas/Menu/Lessons Button.onClick", "wait 0.1");
+            Assert.Contains("List/Content/Lesson5", TestHost.Show("MainCanvas/Lessons"));
+            Assert.Equal((1, 0), (Global.volumeId, Global.isclassback));
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace DMImgLoad
     public class AsyncImageDownload : MonoBehaviour
     {
         private string _url = string.Empty;
-        string path = Application.persistentDataPath + "/ImageCache/";
+        string path;
         public Texture2D placeholder;
         /// <summary>
         /// Each call makes a new GameObject that destroys itself after the callback runs.
@@ -31,6 +31,8 @@ namespace DMImgLoad
         void SetUrlAndPath(string url)
         {
             _url = url;
+            // Not in a field initializer: Unity refuses the data path while it constructs the component.
+            path = Application.persistentDataPath + "/ImageCache/";
         }
 
         public void SetAsyncImage(Action<WWW> OnFinish = null)
@@ -54,9 +56,12 @@ namespace DMImgLoad
             // The image is re-encoded as PNG whatever its source format. The callback still
             // receives the original download.
             byte[] pngData = image.EncodeToPNG();
-            File.WriteAllBytes(path + _url.GetHashCode(), pngData);
+            // A failed download is not cached, so the next request tries again.
+            if (string.IsNullOrEmpty(www.error))
+                File.WriteAllBytes(path + _url.GetHashCode(), pngData);
             if (OnFinish != null)
                 OnFinish(www);
+            www.Dispose();
             Destroy(this.gameObject);
         }
 
@@ -67,6 +72,7 @@ namespace DMImgLoad
             WWW www = new WWW(filePath); yield return www;
             if (OnFinish != null)
                 OnFinish(www);
+            www.Dispose();
             Destroy(this.gameObject);
         }
     }

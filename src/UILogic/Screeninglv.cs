@@ -112,14 +112,14 @@ namespace UILogic
             if (Global.isclassback == 1)
             {
                 cindex = Global.volumeId;
-                settb(0);
+                settb(cindex);
                 Global.isclassback = 0;
             }
 
             btnlist = new GameObject[24];
             StartCoroutine(loades2());
             cindex = Global.volumeId;
-            settb(0);
+            settb(cindex);
         }
         IEnumerator loades2()
         {
@@ -138,7 +138,7 @@ namespace UILogic
          
             Debug.Log(ISingleton<Data.DataMgr>.Instance.c1classname);
             cindex = Global.volumeId;
-            settb(0);
+            settb(cindex);
             yield break;
         }
 

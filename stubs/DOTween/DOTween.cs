@@ -1,5 +1,5 @@
-// Stand-in for DOTween: the scale tween, its ease setting and completion callback that the project
-// uses. Tweens run on the engine's game clock, driven by an updater behaviour kept across scenes.
+// Stand-in for DOTween: the scale tween, its ease setting, completion callback and kill that the
+// project uses. Tweens run on the engine's game clock, driven by an updater behaviour kept across scenes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -63,6 +63,11 @@ namespace DG.Tweening
             instance.tweens.Add(tween);
         }
 
+        public static int Kill(Transform target)
+        {
+            return instance == null ? 0 : instance.tweens.RemoveAll(t => t.target == target);
+        }
+
         void Update()
         {
             foreach (ScaleTweener tween in tweens.ToArray())
@@ -86,6 +91,12 @@ namespace DG.Tweening
             var tween = new ScaleTweener { target = target, from = target.localScale, to = new Vector3(endValue, endValue, endValue), duration = duration };
             TweenUpdater.Add(tween);
             return tween;
+        }
+
+        /// <summary>Drops the target's running tweens; their completion is not called.</summary>
+        public static int DOKill(this Component target)
+        {
+            return TweenUpdater.Kill(target.transform);
         }
     }
 

@@ -53,6 +53,8 @@ namespace RENRITIA.UILogic
 
             // Grows in over 0.2 s, then a 1 s tween to 1.01 acts as a hold before HideTip, so a
             // tip shows for about 1.2 s.
+            // A tip still on screen drops its tweens, so its HideTip does not end this one early.
+            tips.transform.DOKill();
             tips.transform.localScale = Vector3.zero;
 
             tips.transform.DOScale(1, 0.2f).OnComplete(()=> 
@@ -264,7 +266,8 @@ namespace RENRITIA.UILogic
 
         void OnUserLogRequestFinished(HTTPRequest request, HTTPResponse response)
         {
-            Debug.Log(response.DataAsText);
+            if (response != null)
+                Debug.Log(response.DataAsText);
         }
 
         public void swapuser()

@@ -47,6 +47,12 @@ namespace CALRIFEN.Framwork.display
             notify(new Message("init", null));
         }
 
+        // A destroyed display stops its heartbeat, so nothing updates it any more.
+        protected virtual void OnDestroy() {
+
+            heartbeat.stop();
+        }
+
 
 
         /// <summary>

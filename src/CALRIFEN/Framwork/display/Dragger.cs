@@ -44,9 +44,8 @@ namespace CALRIFEN.Framwork.display
 			heartbeat.stop ();
 			heartbeat.@remove ("heartbeat", onUpdate);
 			
+			Stage.getInstance ().@remove ("mouseUp", onMouseUp);
 			
-			
-			// Only the component is removed; the mouseUp listener stays registered on the Stage.
 			Destroy(this);
 		}
 

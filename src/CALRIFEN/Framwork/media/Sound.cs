@@ -41,6 +41,7 @@ namespace CALRIFEN.Framwork.media
 
             // Waits the clip length so the components stay until playback ends.
             yield return new WaitForSeconds(www.GetAudioClip().length);
+            www.Dispose();
 
 			onUpdate(null);
 		}

@@ -18,6 +18,7 @@ namespace CALRIFEN.Framwork.net
 		private StreamReader reader;
 		private HttpWebResponse response;
 		private string content;
+		private string failure = string.Empty;
 		
 		public IWeb(string url)
 		{
@@ -105,6 +106,7 @@ namespace CALRIFEN.Framwork.net
 			catch (WebException e)
 			{
 				Debug.Log(e);
+				failure = e.Message;
 				completed = true;
 			}
 		}
@@ -139,14 +141,14 @@ namespace CALRIFEN.Framwork.net
 		}
 		
 		/// <summary>
-		/// Always empty, isDone always true and progress always 1, so IStream finishes on the first
-		/// poll.
+		/// Empty unless load failed; isDone always true and progress always 1, so IStream finishes
+		/// (or reports the error) on the first poll.
 		/// </summary>
 		public string error
 		{
 			get
 			{
-				return string.Empty;
+				return failure;
 			}
 		}
 		
