@@ -60,7 +60,9 @@ public class MicrophoneMgr : MonoBehaviour
             return;
         float recorldtime=playascp.clip.length;
         //最后一个参数指定录音的采样频率  12000 质量不清晰
-        aud.clip = Microphone.Start(devices[0], true, (int)recorldtime, 12000);
+        // Whole seconds, rounded up, so the looping recording holds the whole song (and a clip
+        // under a second still records).
+        aud.clip = Microphone.Start(devices[0], true, (int)Mathf.Ceil(recorldtime), 12000);
         Debug.Log("开始录制");
     }
 
@@ -125,6 +127,12 @@ public class MicrophoneMgr : MonoBehaviour
 
     void OnmicRequestFinished(HTTPRequest request, HTTPResponse response)
     {
+        // No reply (a network failure): the user is told the upload did not go.
+        if (response == null)
+        {
+            UILogicMgr.Instance.ShowTip("请求失败，请重试");
+            return;
+        }
         Debug.Log(response.DataAsText);
 
 

@@ -67,6 +67,8 @@ public class gameligature : MonoBehaviour
         score.text = "0";
         overbtn.SetActive(false);
         gover = 0;
+        down1 = null;
+        down2 = null;
 
         for (int i = 0; i < btnlist.Length; i++)
         {

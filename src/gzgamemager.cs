@@ -491,6 +491,7 @@ public class gzgamemager : MonoBehaviour
 
                     if (Syllabuscode[ti] == 1)
                     {
+                        ztjxaudio.SetActive(false);
                         if (ztjxtempobj == null)
                         {
                             Transform gqtzlist = GameObject.Find("Canvas/gamemanager/zhutijiaoxue").GetComponent<Transform>();
@@ -509,6 +510,10 @@ public class gzgamemager : MonoBehaviour
                     }
                     else if (Syllabuscode[ti] == 2)
                     {
+                        if (ztjxtempobj != null)
+                        {
+                            ztjxtempobj.SetActive(false);
+                        }
                         ztjxaudio.SetActive(true);
                         ztjxaudio.GetComponent<audioplay>().fast = Resources.Load("Audio/" + Global.classroomname + "volume" + (Global.volumeId + 1) + "course" + Global.course + "ztjxfast") as AudioClip;
                         ztjxaudio.GetComponent<audioplay>().slow = Resources.Load("Audio/" + Global.classroomname + "volume" + (Global.volumeId + 1) + "course" + Global.course + "ztjxslow") as AudioClip;

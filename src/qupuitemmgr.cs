@@ -110,10 +110,11 @@ else{
         EventManager.instance.removeEventListener(CustomEventObj.countdown, this.gameObject);
     }
     /// <summary>
-    /// Hiding the panel resets the button, stops the audio and resets the microphone.
+    /// Hiding the panel stops the play, resets the button, stops the audio and resets the microphone.
     /// </summary>
     void OnDisable()
     {
+        isplay = false;
         playbtn.sprite = playbtnsp[0];
         playmgr.GetComponent<AudioSource>().Stop();
         mic.ResRec();
@@ -190,6 +191,9 @@ else{
         qpwait = qpfastwaitcount;
 		Debug.Log (qpwait);
         playover = false;
+        // A play that was stopped leaves no lit note to be judged in this one.
+        tpindeximg = null;
+        blebackstrlist.Clear();
 
 
         // Rest placeholders have no Image, so this throws for them. The empty catch skips those

@@ -122,6 +122,7 @@ public class sfqaudioplay : MonoBehaviour {
     private void OnDisable()
     {
         gmgr.GetComponent<AudioSource>().Stop();
+        mic.ResRec();
         resetimgfm();
         cd.reset((int)beat);
         countindex = 0;

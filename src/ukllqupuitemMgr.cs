@@ -120,6 +120,7 @@ public class ukllqupuitemMgr : MonoBehaviour
 
     private void OnDisable()
     {
+        isplay = false;
         gbmgr.GetComponent<AudioSource>().Stop();
         mic.ResRec();
         playbtn.sprite = playbtnsp[0];

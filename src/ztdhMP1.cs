@@ -56,8 +56,9 @@ public class ztdhMP1 : MonoBehaviour
         _mediaPlayer.OpenVideoFromFile(_location, _mediaPlayer.m_VideoPath, true);
         _mediaPlayer.Control.Play();
         // The duration may still be 0 right after opening. Update replaces this text with mm:ss
-        // once the rounded length differs from timetp2.
+        // once the rounded length differs from timetp2, which starts over for each video.
         timelist[1].text = (_mediaPlayer.Info.GetDurationMs() * 0.001f).ToString("F1") + "s"; 
+        timetp2 = 0;
     }
     public void OnPlayPauseButton()
     {

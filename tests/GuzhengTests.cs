@@ -168,6 +168,10 @@ namespace Tests
             Assert.Equal("gzvolume1course1ztjxfast", Playing());
             TestHost.Do("call " + G + "zhutijiaoxue/ztjxaudio audioplay.fastorslow 1");
             Assert.Equal("gzvolume1course1ztjxslow", Playing());
+            Assert.Null(Find("zhutijiaoxue/dwfs"));
+
+            Entry("zhutijiaoxue/Liftbtnlist", 1);
+            Assert.Equal((true, false), (Find("zhutijiaoxue/dwfs") != null, Find("zhutijiaoxue/ztjxaudio") != null));
 
             Entry("zhutijiaoxue/Liftbtnlist", 3);
             Assert.Null(Playing());

@@ -41,6 +41,11 @@ namespace Tests
             Assert.True(slider.value == 1f && Shown("btn")[0] == "ended");
             TestHost.Do(V + "ztdhMP1.OnPlayPauseButton");
             Assert.Equal(new[] { "00:01", "playing" }, Shown("time", "btn"));
+
+            // A video of the same length shows its length too.
+            TestHost.Do(V + "ztdhMP1.bookplay lesson.mp4");
+            TestHost.Advance(0.1f);
+            Assert.Equal("01:00", Shown("length")[0]);
         }
 
         [Fact]
@@ -68,6 +73,16 @@ namespace Tests
             Assert.True(progress.value == 1f && Shown("btn")[0] == "ended");
             TestHost.Do(V + "mpcontroller.isbtndown");
             Assert.True(progress.value < 0.001f && Shown("btn")[0] == "playing");
+
+            // A scrub after the end resumes there.
+            scrub.value = 0.99f;
+            TestHost.Do(V + "mpcontroller.chang");
+            TestHost.Advance(1f);
+            Assert.Equal("ended", Shown("btn")[0]);
+            scrub.value = 0.5f;
+            TestHost.Do(V + "mpcontroller.chang", V + "mpcontroller.isbtndown");
+            TestHost.Advance(0.1f);
+            Assert.True(progress.value > 0.5f && progress.value < 0.51f && Shown("btn")[0] == "playing");
         }
     }
 }

@@ -88,6 +88,20 @@ namespace Tests
             Assert.Equal("play", Sprite(Q + "/bofang"));
             TestHost.Advance(1.5f);
             Assert.Empty(BleInstrument.Sent);
+
+            // Leaving the section stops the play, so coming back lights nothing more; the next play
+            // starts with no note left lit from the last.
+            TestHost.Do("call " + Q + "/bofang Button.onClick");
+            Until(() => Bulb(1) == "lit");
+            int sent = BleInstrument.Sent.Count;
+            TestHost.Do(Lesson.Mgr + "sfqPlaygamemgr.lvshow 2", Lesson.Mgr + "sfqPlaygamemgr.lvshow 3");
+            TestHost.Advance(1.5f);
+            Assert.False(player.isplay);
+            Assert.Equal(sent, BleInstrument.Sent.Count);
+            TestHost.Do("call " + Q + "/bofang Button.onClick");
+            Until(() => player.isplay);
+            Until(() => Bulb(0) == "lit");
+            Assert.Equal("off", Bulb(1));
         }
 
         [Fact]

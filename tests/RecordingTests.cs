@@ -65,7 +65,7 @@ namespace Tests
             Default_C.jlcoursestr = "第一课";
             AudioClip recording = Recorder().clip;
             Assert.True(Microphone.IsRecording(null));
-            Assert.Equal(1f, recording.length);
+            Assert.Equal(2f, recording.length);
             GameObject.Find("MainCanvas/MicrophoneMgr").GetComponent<MicrophoneMgr>().StartRecordAudio();
             Assert.Same(recording, Recorder().clip);
             Assert.Equal("stop", Sprite(Play));
@@ -79,7 +79,7 @@ namespace Tests
             TestHost.Until(() => TestHost.Show(Panel).Contains("保存完毕"));
             byte[] wav = server.Uploads(Upload)[0]["audio"];
             Assert.Equal(new[] { "RIFF", "WAVE" }, new[] { Encoding.ASCII.GetString(wav, 0, 4), Encoding.ASCII.GetString(wav, 8, 4) });
-            Assert.Equal(44 + 12000 * 2, wav.Length);
+            Assert.Equal(44 + 12000 * 2 * 2, wav.Length);
             var fields = server.Posts(Upload)[0];
             Assert.Equal(new[] { "第一课 你好非洲鼓", "非洲鼓-第一册-第一课", "1" }, new[] { fields["title"], fields["description"], fields["kid"] });
             Assert.Contains(Panel + "/Tips \"保存完毕\"", TestHost.Show(Panel));
@@ -103,6 +103,17 @@ namespace Tests
             Assert.DoesNotContain("Exit", TestHost.Show(Panel));
             TestHost.Advance(5f);
             Assert.Contains(Panel + "/Exit", TestHost.Show(Panel));
+
+            // An upload that gets no reply says so.
+            server.Dispose();
+            TestHost.Do("call " + Play + " tempaudio.OnPlayAudio");
+            for (int i = 0; i < 300 && !Lesson.At("").GetComponent<AudioSource>().isPlaying; i++)
+            {
+                Engine.Frame();
+            }
+            TestHost.Do("call " + Play + " tempaudio.OnPlayAudio");
+            Assert.Contains("MainCanvas/Tips(Clone)/Text \"请求失败，请重试\"", TestHost.UntilShown("MainCanvas", "请求失败"));
+            Assert.Empty(Engine.Errors);
         }
 
         [Fact]

@@ -118,6 +118,7 @@ namespace RenderHeads.Media.AVProVideo
             // s2 is a fraction of the duration in ms. For example, 0.25 of 120000 ms seeks to
             // 30000 ms.
             mp.Control.Seek(s2.value * duration);
+            time = s2.value * duration;
             s1.value = time / duration;
         }
 
@@ -146,9 +147,10 @@ namespace RenderHeads.Media.AVProVideo
             }
             else
             {
-                // s1 is no longer recomputed here, so the replay sprite stays until replay resets
-                // s1.
+                // s1 is no longer recomputed here, so the replay sprite stays until replay (or a
+                // scrub) resets s1. The video has stopped, so the button plays after a scrub.
                 btn.sprite = rs;
+                isplay = false;
             }
 
         }
