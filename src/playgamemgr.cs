@@ -169,6 +169,7 @@ public class playgamemgr : MonoBehaviour
 
             SongSlow = www.GetAudioClip();
         }
+        www.Dispose();
 
     }
 

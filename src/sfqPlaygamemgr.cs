@@ -67,6 +67,7 @@ public class sfqPlaygamemgr : MonoBehaviour
         WWW www = new WWW("file:///" + Application.persistentDataPath + "/" + pathname);
         yield return www;
         gameObject.GetComponent<AudioSource>().clip = www.GetAudioClip();
+        www.Dispose();
     }
     //课堂简介界面 课程名称填充 简介填充
     private void ktjj()

@@ -111,6 +111,7 @@ public class tempaudio : MonoBehaviour
         yield return www;
         mcc = www.GetAudioClip();
         gmgr.GetComponent<AudioSource>().clip = mcc;
+        www.Dispose();
     }
 
     public void hidden()
