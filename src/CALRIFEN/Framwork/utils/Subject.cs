@@ -77,10 +77,10 @@ namespace CALRIFEN.Framwork.utils
             var index = this.types.IndexOf(type);
             if (index != -1)
             {
-                var num2 = this.indexOf(this.observers[index], listener, phase);
-                if (num2 > -1)
+                var observerIndex = this.indexOf(this.observers[index], listener, phase);
+                if (observerIndex > -1)
                 {
-                    this.observers[index].RemoveAt(num2);
+                    this.observers[index].RemoveAt(observerIndex);
                     // An empty type is dropped so that the type and observer lists stay aligned by
                     // index.
                     if (this.observers[index].Count == 0)

@@ -32,11 +32,11 @@ namespace CALRIFEN.Framwork.utils
             var elapsed = (Time.realtimeSinceStartup - this.time);
             // This is the number of ticks that should have fired so far. For example, with a delay
             // of 0.5 and 1.6 s elapsed, that is 3.
-            uint num = Convert.ToUInt32(Math.Floor((double) (elapsed / this.delay)));
+            uint ticks = Convert.ToUInt32(Math.Floor((double) (elapsed / this.delay)));
             if (this.repeatCount == 0)
             {
                 // Several ticks can fire in one frame to catch up after a slow frame.
-                while (this.currentCount < num)
+                while (this.currentCount < ticks)
                 {
                     base.notify(new Message("timer", null));
                     this.currentCount += 1;
@@ -44,7 +44,7 @@ namespace CALRIFEN.Framwork.utils
             }
             else
             {
-                while ((this.currentCount < num) && (this.currentCount < this.repeatCount))
+                while ((this.currentCount < ticks) && (this.currentCount < this.repeatCount))
                 {
                     base.notify(new Message("timer", null));
                     this.currentCount += 1;
