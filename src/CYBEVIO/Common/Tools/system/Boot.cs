@@ -137,49 +137,49 @@ namespace CYBEVIO.Common.Tools.system
         {
             // Objects without a DisplayObject are skipped silently, but they still count as steps
             // in the route.
-            DisplayObject component = display.GetComponent<DisplayObject>();
-            if (component != null)
+            DisplayObject displayObject = display.GetComponent<DisplayObject>();
+            if (displayObject != null)
             {
-                component.notify(message);
+                displayObject.notify(message);
             }
         }
 
         private void onInput(Message message)
         {
-            string str = string.Empty;
+            string type = string.Empty;
             // A press takes precedence, so a frame with both a press and a release reports only
             // "mouseDown".
             if (Input.GetMouseButtonDown(0))
             {
-                str = "mouseDown";
+                type = "mouseDown";
             }
             else if (Input.GetMouseButtonUp(0))
             {
-                str = "mouseUp";
+                type = "mouseUp";
             }
-            if (str != string.Empty)
+            if (type != string.Empty)
             {
                 var displayOnInput = this.getDisplayOnInput();
-                var message2 = new Message(str, null);
-                message2.setData(displayOnInput);
+                var mouseMessage = new Message(type, null);
+                mouseMessage.setData(displayOnInput);
                 // With nothing hit, the stage alone receives all three phases. The data is still
                 // set to null so that listeners can tell this case apart.
                 if (displayOnInput)
                 {
-                    this.bubble(displayOnInput, message2);
+                    this.bubble(displayOnInput, mouseMessage);
                 }
                 else
                 {
-                    message2.setPhase(1);
-                    Stage.getInstance().notify(message2);
-                    if (!message2.getStopped())
+                    mouseMessage.setPhase(1);
+                    Stage.getInstance().notify(mouseMessage);
+                    if (!mouseMessage.getStopped())
                     {
-                        message2.setPhase(2);
-                        Stage.getInstance().notify(message2);
-                        if (!message2.getStopped())
+                        mouseMessage.setPhase(2);
+                        Stage.getInstance().notify(mouseMessage);
+                        if (!mouseMessage.getStopped())
                         {
-                            message2.setPhase(3);
-                            Stage.getInstance().notify(message2);
+                            mouseMessage.setPhase(3);
+                            Stage.getInstance().notify(mouseMessage);
                         }
                     }
                 }
