@@ -23,7 +23,7 @@ namespace CYBEVIO.Common.Tools.system
             this.heartbeat = new Heartbeat();
             // This is registered at phase 3, which is the phase Heartbeat uses when it
             // re-notifies, so onInput runs once per heartbeat.
-            this.heartbeat.add("heartbeat", new Listener(this.onInput), 3);
+            this.heartbeat.add("heartbeat", new Listener(this.onInput), EventPhase.BUBBLING_PHASE);
             this.heartbeat.start();
         }
 
@@ -37,18 +37,18 @@ namespace CYBEVIO.Common.Tools.system
             var bubbleList = this.getBubbleList(display);
             if (bubbleList.Count <= 0)
             {
-                message.setPhase(1);
+                message.setPhase(EventPhase.CAPTURING_PHASE);
                 Stage.getInstance().notify(message);
                 if (!message.getStopped())
                 {
                     this.notify(bubbleList[0], message);
                     if (!message.getStopped())
                     {
-                        message.setPhase(2);
+                        message.setPhase(EventPhase.AT_TARGET);
                         this.notify(bubbleList[0], message);
                         if (!message.getStopped())
                         {
-                            message.setPhase(3);
+                            message.setPhase(EventPhase.BUBBLING_PHASE);
                             this.notify(bubbleList[0], message);
                             if (!message.getStopped())
                             {
@@ -60,7 +60,7 @@ namespace CYBEVIO.Common.Tools.system
             }
             else
             {
-                message.setPhase(1);
+                message.setPhase(EventPhase.CAPTURING_PHASE);
                 Stage.getInstance().notify(message);
                 if (!message.getStopped())
                 {
@@ -76,12 +76,12 @@ namespace CYBEVIO.Common.Tools.system
                     }
                     if (!message.getStopped())
                     {
-                        message.setPhase(2);
+                        message.setPhase(EventPhase.AT_TARGET);
                         // The last entry is the object the ray hit.
                         this.notify(bubbleList[bubbleList.Count - 1], message);
                         if (!message.getStopped())
                         {
-                            message.setPhase(3);
+                            message.setPhase(EventPhase.BUBBLING_PHASE);
                             for (var i = bubbleList.Count - 1; i >= 0; i--)
                             {
                                 this.notify(bubbleList[i], message);
@@ -170,15 +170,15 @@ namespace CYBEVIO.Common.Tools.system
                 }
                 else
                 {
-                    mouseMessage.setPhase(1);
+                    mouseMessage.setPhase(EventPhase.CAPTURING_PHASE);
                     Stage.getInstance().notify(mouseMessage);
                     if (!mouseMessage.getStopped())
                     {
-                        mouseMessage.setPhase(2);
+                        mouseMessage.setPhase(EventPhase.AT_TARGET);
                         Stage.getInstance().notify(mouseMessage);
                         if (!mouseMessage.getStopped())
                         {
-                            mouseMessage.setPhase(3);
+                            mouseMessage.setPhase(EventPhase.BUBBLING_PHASE);
                             Stage.getInstance().notify(mouseMessage);
                         }
                     }
