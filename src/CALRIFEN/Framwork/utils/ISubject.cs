@@ -6,9 +6,9 @@ namespace CALRIFEN.Framwork.utils
     /// </summary>
     public interface ISubject
     {
-        void add(string type, Listener listener, uint phase = 3);
+        void add(string type, Listener listener, uint phase = EventPhase.BUBBLING_PHASE);
 
-        void remove(string type, Listener listener, uint phase = 3);
+        void remove(string type, Listener listener, uint phase = EventPhase.BUBBLING_PHASE);
 
         void notify(Message message);
     }

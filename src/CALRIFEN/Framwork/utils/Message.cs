@@ -21,7 +21,7 @@ namespace CALRIFEN.Framwork.utils
             this.data = data;
             this.target = null;
             this.stopped = false;
-            this.phase = 3;
+            this.phase = EventPhase.BUBBLING_PHASE;
         }
 
         ~Message()

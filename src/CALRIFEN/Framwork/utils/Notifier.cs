@@ -8,12 +8,12 @@ namespace CALRIFEN.Framwork.utils
     {
         public static void add(string type, Listener listener)
         {
-            notifier.add(type, listener, 3);
+            notifier.add(type, listener, EventPhase.BUBBLING_PHASE);
         }
 
         public static void remove(string type, Listener listener)
         {
-            notifier.remove(type, listener, 3);
+            notifier.remove(type, listener, EventPhase.BUBBLING_PHASE);
         }
 
         public static void notify(Message message)

@@ -19,7 +19,7 @@ namespace CALRIFEN.Framwork.utils
             this.observers = new List<List<Observer>>();
         }
 
-        public void add(string type, Listener listener, uint phase=3)
+        public void add(string type, Listener listener, uint phase=EventPhase.BUBBLING_PHASE)
         {
             var index = this.types.IndexOf(type);
             if (index == -1)
@@ -72,7 +72,7 @@ namespace CALRIFEN.Framwork.utils
             }
         }
 
-        public void remove(string type, Listener listener, uint phase = 3)
+        public void remove(string type, Listener listener, uint phase = EventPhase.BUBBLING_PHASE)
         {
             var index = this.types.IndexOf(type);
             if (index != -1)
