@@ -95,8 +95,7 @@ namespace CALRIFEN.Framwork.net
 			{
 				response = www.GetResponse() as HttpWebResponse;
 				
-				Stream stream = response.GetResponseStream();
-				reader = new StreamReader(stream, Encoding.UTF8);
+				reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
 				content = reader.ReadToEnd();
 				response.Close();
 				reader.Close();
