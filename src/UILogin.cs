@@ -85,7 +85,7 @@ public class UILogin : MonoBehaviour {
     // Use this for initialization
     void Awake () {
 		Application.targetFrameRate = 45;
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
        
 		BGaudio ();
     }
