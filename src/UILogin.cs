@@ -161,9 +161,9 @@ public class UILogin : MonoBehaviour {
             if (TotalTime > 0)
             {
                 TotalTime -= Time.deltaTime;
-                int sse = (int)TotalTime;
-                vcode[0].text = sse.ToString() + "s";
-                vcode[1].text = sse.ToString() + "s";
+                int seconds = (int)TotalTime;
+                vcode[0].text = seconds.ToString() + "s";
+                vcode[1].text = seconds.ToString() + "s";
             }
             else
             {
@@ -448,8 +448,8 @@ public class UILogin : MonoBehaviour {
             {
                 sex = 2;
             }
-            DateTime ss = System.Convert.ToDateTime(birthdaylist[3].text);
-            string birthday = GetTimeStamp(ss);
+            DateTime date = System.Convert.ToDateTime(birthdaylist[3].text);
+            string birthday = GetTimeStamp(date);
             HTTPRequest request = new HTTPRequest(new Uri(Default_C.url + "index.php/Caldalia/Kid/newKid"), HTTPMethods.Post, OncreationRequestFinished);
           
             request.AddField("name", userinfoname.text);
