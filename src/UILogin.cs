@@ -308,8 +308,7 @@ public class UILogin : MonoBehaviour {
 
             else
             { 
-                GameObject panel_btn = GameObject.Find("MainCanvas/Panel/BTN");
-                panel_btn.GetComponent<LoginMgr>().setwechat();
+                GameObject.Find("MainCanvas/Panel/BTN").GetComponent<LoginMgr>().setwechat();
             }
         }
     }
@@ -529,8 +528,7 @@ public class UILogin : MonoBehaviour {
 		RENRITIA.Common.UserData.jsondata = jdd;
 		
 
-        GameObject panel_btn = GameObject.Find("MainCanvas/Panel/BTN");
-        panel_btn.GetComponent<LoginMgr>().setuserlist();
+        GameObject.Find("MainCanvas/Panel/BTN").GetComponent<LoginMgr>().setuserlist();
 		CustomEventObj evt = new CustomEventObj(CustomEventObj.LoginUserList);
 		EventManager.instance.dispatchEvent(evt);
     }
