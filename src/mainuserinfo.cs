@@ -159,12 +159,12 @@ public class mainuserinfo : UIBase
             sex = "2";
         }
         // Convert.ToDateTime throws FormatException if birthday.text cannot be parsed.
-        System.DateTime data1 = Convert.ToDateTime(birthday.text);
-        string data2 = GetTimeStamp(data1);
+        System.DateTime date = Convert.ToDateTime(birthday.text);
+        string timestamp = GetTimeStamp(date);
         HTTPRequest request = new HTTPRequest(new Uri(Default_C.url + "index.php/Dmkid/Kid/editKid"), HTTPMethods.Post, OneditRequestFinished);
         request.AddField("name", nickname.text);
         request.AddField("sex", sex);
-        request.AddField("birthday", data2);
+        request.AddField("birthday", timestamp);
         request.AddField("kid", Default_C.kid);
         request.AddBinaryData("photo", bytes);
 
