@@ -222,8 +222,7 @@ public class mainuserinfo : UIBase
             return;
         }
         // Replaces the whole cached list; Default_C.useridx keeps indexing the new array.
-        JsonData[] userList = JsonMapper.ToObject<JsonData[]>(response.DataAsText);
-        UserData.jsondata = userList;
+        UserData.jsondata = JsonMapper.ToObject<JsonData[]>(response.DataAsText);
         Setuserinfo();
         CustomEventObj evet = new CustomEventObj(CustomEventObj.IcoLoad);
 
