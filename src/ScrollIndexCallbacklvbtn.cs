@@ -41,10 +41,10 @@ public class ScrollIndexCallbacklvbtn: MonoBehaviour
             // A cell given another course meanwhile keeps that course's cover.
             if (wanted != url)
                 return;
-            Texture2D wd = arg.texture;
+            Texture2D tex = arg.texture;
             // The sprite covers the whole texture, with its pivot at the bottom-left corner (0,0).
-            Sprite spriten = Sprite.Create(wd, new Rect(0, 0, wd.width, wd.height), new Vector2(0, 0));
-            bgimg.sprite = spriten;
+            Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
+            bgimg.sprite = sprite;
             OnFinish();
         });
     }
