@@ -31,8 +31,8 @@ public class CourseBtn : MonoBehaviour {
     }
     public void loadimgdownBG(System.Action OnFinish)
     {
-        AsyncImageDownload ss = AsyncImageDownload.CreateSingleton(name_backgroud);
-        ss.SetAsyncImage(delegate (WWW arg)
+        AsyncImageDownload download = AsyncImageDownload.CreateSingleton(name_backgroud);
+        download.SetAsyncImage(delegate (WWW arg)
         {
             Texture2D tex = arg.texture;
             Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
@@ -42,8 +42,8 @@ public class CourseBtn : MonoBehaviour {
     }
     public void loadimgdown(System.Action OnFinish)
     {
-        AsyncImageDownload ss = AsyncImageDownload.CreateSingleton(cover_path);
-        ss.SetAsyncImage((arg) => {
+        AsyncImageDownload download = AsyncImageDownload.CreateSingleton(cover_path);
+        download.SetAsyncImage((arg) => {
             Texture2D tex = arg.texture;
             Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
             img.sprite = sprite;
