@@ -163,9 +163,8 @@ namespace UILogic
                     break;
             }
             Global.volumeId = index;
-            int began = volumecoursecount[index];
             // The argument, not cindex, decides which volume is shown.
-            StartCoroutine(setbtnactiv(began));
+            StartCoroutine(setbtnactiv(volumecoursecount[index]));
         }
 
         IEnumerator setbtnactiv(int count)
