@@ -210,8 +210,7 @@ namespace RENRITIA.UILogic
                 Debug.LogError("The Path " + prefabPath + " Prefab Is Null !!!");
                 return null;
             }
-            GameObject go = GameObject.Instantiate(perfab);
-            return go;
+            return GameObject.Instantiate(perfab);
         }
 
         /// <summary>
