@@ -9,7 +9,7 @@ public class test1 : MonoBehaviour
     private void Start()
     {
         strlist = new string[60];
-        int num = 0;
+        int index = 0;
         qpsd a;
         for (int i = 0; i < 6; i++)
         {
@@ -19,8 +19,8 @@ public class test1 : MonoBehaviour
                 a.pos = new Vector3(-300, -120, 0);
                 a.blesendvalue="abc";
                 a.blebackvalue= new string[] { "e", "f", "g" };
-                strlist[num]= JsonUtility.ToJson(a);
-                num++;
+                strlist[index]= JsonUtility.ToJson(a);
+                index++;
             }
         }
 
