@@ -19,7 +19,7 @@ public class Global
 	public static string techid;
 	public static string syncjson;
 	/// <summary>
-	/// Only lvshow in the shown code writes this field, with the menu level it was given.
+	/// The lesson managers' lvshow writes this field, with the menu level it was given.
 	/// </summary>
 	public static int showgame;  //显示第几个游戏
 	public static int gamecode;  //游戏进度
