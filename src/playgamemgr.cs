@@ -131,7 +131,6 @@ public class playgamemgr : MonoBehaviour
         if (SongIsAudio)
         {
             string path = RENRITIA.Common.Default_C.coursefilename;
-            string path2 = RENRITIA.Common.Default_C.coursefilename;
 
             //快的开心一刻音频
             Debug.Log(path.Replace(".txt", "songfast.ogg"));
@@ -141,7 +140,7 @@ public class playgamemgr : MonoBehaviour
 
 
             //慢的开心一刻音频
-            StartCoroutine(loadaudio(path2.Replace(".txt", "songslow.OGG"), "SongSlow"));
+            StartCoroutine(loadaudio(path.Replace(".txt", "songslow.OGG"), "SongSlow"));
 
 
         }
