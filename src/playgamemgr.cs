@@ -334,15 +334,14 @@ public class playgamemgr : MonoBehaviour
             if (oylist[i] == text)
             {
                 Debug.Log(i);
-                int randomint = i;
                 // The texture list is parallel to SyllabusBtnList and is matched by label text.
-                Texture2D tmp2d = (Texture2D)SyllabusTextureList[randomint];
+                Texture2D tmp2d = (Texture2D)SyllabusTextureList[i];
                 sclist[1].GetComponent<Image>().sprite = Sprite.Create(tmp2d, new Rect(0, 0, tmp2d.width, tmp2d.height), new Vector2(0.5f, 0.5f), 100f);
 
-                if (SyllabusIntarr[randomint] > 0)
+                if (SyllabusIntarr[i] > 0)
                 {
                     jxdgliftlist.SetActive(true);
-                    listindex = randomint;
+                    listindex = i;
                     // A newly chosen entry opens on its first sub-page.
                     Syllabusindex = 0;
                     jxdgliftbtn(0);
