@@ -297,7 +297,7 @@ public class playgamemgr : MonoBehaviour
 
         //计算大纲长度
         int allcount = 0;
-        int tmpvalue = SyllabusIntarr[listindex];
+        int pagecount = SyllabusIntarr[listindex];
         // Offset into JX equals the sum of page counts of the earlier entries. Example: counts
         // {3,2,4} with listindex 2 give offset 5.
         for (int i = 0; i < listindex; i++)
@@ -314,7 +314,7 @@ public class playgamemgr : MonoBehaviour
         {
             jxdgl.SetActive(false);
         }
-        if (Syllabusindex + index == tmpvalue - 1)
+        if (Syllabusindex + index == pagecount - 1)
         {
             jxdgr.SetActive(false);
         }
@@ -328,10 +328,10 @@ public class playgamemgr : MonoBehaviour
     //开心一刻按钮处理
     public void fxhjbtnchang(string text, string btnname)
     {
-        string[] oylist = SyllabusBtnList;
-        for (int i = 0; i < oylist.Length; i++)
+        string[] list = SyllabusBtnList;
+        for (int i = 0; i < list.Length; i++)
         {
-            if (oylist[i] == text)
+            if (list[i] == text)
             {
                 Debug.Log(i);
                 // The texture list is parallel to SyllabusBtnList and is matched by label text.
