@@ -236,23 +236,24 @@ public class FZGplaygamemgr : MonoBehaviour {
     public void jxdgliftbtn(int index)
     {
         // index is the step, -1, 0 or +1. The new position is checked before it is stored, and the
-        // left or right arrow is hidden at either end (both for one page). Example: with b = 4,
-        // stepping from 2 by +1 reaches 3, which equals b - 1, so the right arrow is hidden.
+        // left or right arrow is hidden at either end (both for one page). Example: with pagecount
+        // = 4, stepping from 2 by +1 reaches 3, which equals pagecount - 1, so the right arrow is
+        // hidden.
         jxdgl.SetActive(true);
         jxdgr.SetActive(true);
-        int a = 0;
-        int b = SyllabusIntarr[listindex];
+        int allcount = 0;
+        int pagecount = SyllabusIntarr[listindex];
 
         for (int i = 0; i < listindex; i++)
         {
-            a += SyllabusIntarr[i];
+            allcount += SyllabusIntarr[i];
         }
 
         if (Syllabusindex + index == 0)
         {
             jxdgl.SetActive(false);
         }
-        if (Syllabusindex + index == b - 1)
+        if (Syllabusindex + index == pagecount - 1)
         {
             jxdgr.SetActive(false);
         }
@@ -260,7 +261,7 @@ public class FZGplaygamemgr : MonoBehaviour {
 
         // The cast needs each JX entry to be a Texture2D. The page is drawn on the syllabus
         // section, sclist[2].
-        Texture2D txture2 = (Texture2D)JX[a + Syllabusindex];
+        Texture2D txture2 = (Texture2D)JX[allcount + Syllabusindex];
         sclist[2].GetComponent<Image>().sprite = Sprite.Create(txture2, new Rect(0, 0, txture2.width, txture2.height), new Vector2(0.5f, 0.5f));
     }
 
