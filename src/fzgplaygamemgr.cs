@@ -261,8 +261,8 @@ public class FZGplaygamemgr : MonoBehaviour {
 
         // The cast needs each JX entry to be a Texture2D. The page is drawn on the syllabus
         // section, sclist[2].
-        Texture2D txture2 = (Texture2D)JX[allcount + Syllabusindex];
-        sclist[2].GetComponent<Image>().sprite = Sprite.Create(txture2, new Rect(0, 0, txture2.width, txture2.height), new Vector2(0.5f, 0.5f));
+        Texture2D txture = (Texture2D)JX[allcount + Syllabusindex];
+        sclist[2].GetComponent<Image>().sprite = Sprite.Create(txture, new Rect(0, 0, txture.width, txture.height), new Vector2(0.5f, 0.5f));
     }
 
     /// <summary>
@@ -316,8 +316,8 @@ public class FZGplaygamemgr : MonoBehaviour {
                 else if (btn == 3)
                 {
                     // EncouragedTextureList is indexed by the same position as EncouragedBtnlist.
-                    Texture2D t1 = (Texture2D)EncouragedTextureList[i];
-                    sclist[4].GetComponent<Image>().sprite = Sprite.Create(t1, new Rect(0, 0, t1.width, t1.height), new Vector2(0.5f, 0.5f));
+                    Texture2D txture = (Texture2D)EncouragedTextureList[i];
+                    sclist[4].GetComponent<Image>().sprite = Sprite.Create(txture, new Rect(0, 0, txture.width, txture.height), new Vector2(0.5f, 0.5f));
                     listindex = i;
                     guwuheyiaudio.GetComponent<tempaudio>().wudong(i, EncouragedAudiolist);
                 }
