@@ -39,20 +39,20 @@ public class sfqPlaygamemgr : MonoBehaviour
     }
     IEnumerator loades()
     {
-        string courseName = Default_C.coursefilename;
+        string fname = Default_C.coursefilename;
         //课程名称
-        CourseName = ES2.Load<string>(courseName + "?tag=CourseName");
+        CourseName = ES2.Load<string>(fname + "?tag=CourseName");
         Default_C.CourseName = CourseName;
         //简介
-        CourseIntroduction = ES2.Load<string>(courseName + "?tag=CourseIntroduction");
+        CourseIntroduction = ES2.Load<string>(fname + "?tag=CourseIntroduction");
         //主题个数List
-        SyllabusIntarr = ES2.LoadArray<int>(courseName + "?tag=SyllabusIntarr");
+        SyllabusIntarr = ES2.LoadArray<int>(fname + "?tag=SyllabusIntarr");
         //主题名称List
-        SyllabusBtnList = ES2.LoadArray<string>(courseName + "?tag=SyllabusBtnList");
+        SyllabusBtnList = ES2.LoadArray<string>(fname + "?tag=SyllabusBtnList");
         //主题图标List
-        SyllabusTextureList = ES2.LoadArray<Texture>(courseName + "?tag=SyllabusTextureList");
+        SyllabusTextureList = ES2.LoadArray<Texture>(fname + "?tag=SyllabusTextureList");
         //主题课图片List
-        JX = ES2.LoadArray<Texture>(courseName + "?tag=JX");
+        JX = ES2.LoadArray<Texture>(fname + "?tag=JX");
         ktjj();
         jxdg();
         // The song file sits next to the course file, with ".txt" replaced by "gqtzsong.OGG". It
