@@ -39,10 +39,10 @@ public class sfqmenu : MonoBehaviour
         // Each list child must have a child named "Text" holding a Text component.
         btnlist = new Transform[list.transform.childCount];
         btntextlist = new Text[list.transform.childCount];
-        for (int num = 0; num < list.transform.childCount; num++)
+        for (int i = 0; i < list.transform.childCount; i++)
         {
-            btnlist[num] = list.transform.GetChild(num).transform;
-            btntextlist[num] = list.transform.GetChild(num).Find("Text").GetComponent<Text>();
+            btnlist[i] = list.transform.GetChild(i).transform;
+            btntextlist[i] = list.transform.GetChild(i).Find("Text").GetComponent<Text>();
         }
     }
 
@@ -85,11 +85,11 @@ public class sfqmenu : MonoBehaviour
 
     private void resetcolor()
     {
-        for (int num = 0; num < btntextlist.Length; num++)
+        for (int i = 0; i < btntextlist.Length; i++)
         {
-            Debug.Log("color:" + num);
-            btntextlist[num].GetComponent<Graphic>().color = color[0];
-            btnlist[num].GetComponent<Image>().sprite = sp[0];
+            Debug.Log("color:" + i);
+            btntextlist[i].GetComponent<Graphic>().color = color[0];
+            btnlist[i].GetComponent<Image>().sprite = sp[0];
         }
     }
 
