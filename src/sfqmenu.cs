@@ -96,22 +96,22 @@ public class sfqmenu : MonoBehaviour
     /// <summary>
     /// With no video the video section is skipped, so entry 1 opens section 2.
     /// </summary>
-    public void nextbtn(int num)
+    public void nextbtn(int a)
     {
-        if (num == 1)
+        if (a == 1)
         {
             if (RENRITIA.Common.Default_C.vediourl.Length <= 0)
             {
-                pmgr.lvshow(num + 1);
+                pmgr.lvshow(a + 1);
             }
             else
             {
-                pmgr.lvshow(num);
+                pmgr.lvshow(a);
             }
         }
         else
         {
-            pmgr.lvshow(num);
+            pmgr.lvshow(a);
         }
     }
     //jxdg
