@@ -177,22 +177,22 @@ public class sfqaudioplay : MonoBehaviour {
             imgbg[d].GetComponent<RectTransform>().sizeDelta = SongBeatHW[d];
             imgbg[d].GetComponent<Transform>().localPosition = SongBeatV3[d];
         }
-        int num1 = 0;
-        int num2 = 0;
+        int bgindex = 0;
+        int imgindex = 0;
         for (int d = 0; d < (int)row * 2; d++)
         {
             Debug.Log(d % 2);
             if (d % 2 == 0)
             {
                 Texture2D tx1 = (Texture2D)SongBeatList[d];
-                imgbg[num1].GetComponent<Image>().sprite = Sprite.Create(tx1, new Rect(0, 0, tx1.width, tx1.height), new Vector2(0.5f, 0.5f));
-                num1 += 1;
+                imgbg[bgindex].GetComponent<Image>().sprite = Sprite.Create(tx1, new Rect(0, 0, tx1.width, tx1.height), new Vector2(0.5f, 0.5f));
+                bgindex += 1;
             }
             else
             {
                 Texture2D tx1 = (Texture2D)SongBeatList[d];
-                img[num2].sprite = Sprite.Create(tx1, new Rect(0, 0, tx1.width, tx1.height), new Vector2(0.5f, 0.5f));
-                num2 += 1;
+                img[imgindex].sprite = Sprite.Create(tx1, new Rect(0, 0, tx1.width, tx1.height), new Vector2(0.5f, 0.5f));
+                imgindex += 1;
             }
         }
 
