@@ -184,14 +184,14 @@ public class sfqaudioplay : MonoBehaviour {
             Debug.Log(d % 2);
             if (d % 2 == 0)
             {
-                Texture2D tx1 = (Texture2D)SongBeatList[d];
-                imgbg[bgindex].GetComponent<Image>().sprite = Sprite.Create(tx1, new Rect(0, 0, tx1.width, tx1.height), new Vector2(0.5f, 0.5f));
+                Texture2D tx = (Texture2D)SongBeatList[d];
+                imgbg[bgindex].GetComponent<Image>().sprite = Sprite.Create(tx, new Rect(0, 0, tx.width, tx.height), new Vector2(0.5f, 0.5f));
                 bgindex += 1;
             }
             else
             {
-                Texture2D tx1 = (Texture2D)SongBeatList[d];
-                img[imgindex].sprite = Sprite.Create(tx1, new Rect(0, 0, tx1.width, tx1.height), new Vector2(0.5f, 0.5f));
+                Texture2D tx = (Texture2D)SongBeatList[d];
+                img[imgindex].sprite = Sprite.Create(tx, new Rect(0, 0, tx.width, tx.height), new Vector2(0.5f, 0.5f));
                 imgindex += 1;
             }
         }
