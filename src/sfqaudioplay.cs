@@ -209,7 +209,7 @@ public class sfqaudioplay : MonoBehaviour {
 
         if (fmcount == 0)
         {
-            max = (float)fm.Length * row;
+            max = fm.Length * row;
         }
         else
         {
