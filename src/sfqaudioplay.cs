@@ -249,7 +249,7 @@ public class sfqaudioplay : MonoBehaviour {
         float preludetime = getpreludetime(sp, bt);
         //前导拍后面一个拍 = 预备拍时间*预备拍数量-预备拍时间/4 音乐比时间慢了半拍 所以减一个1/4拍
         float tptime = preludetime * pl - preludetime / 4;
-        bool istime = false;
+        bool interludeadded = false;
         for (int x = 0; x < mx * 2; x++)
         {
             if (x < mx)
@@ -261,7 +261,7 @@ public class sfqaudioplay : MonoBehaviour {
             else
             {
                 //加间拍的时间
-                if (!istime)
+                if (!interludeadded)
                 {
                     // The interlude gap of il bars is added once, before the first beat of the
                     // second pass.
@@ -275,7 +275,7 @@ public class sfqaudioplay : MonoBehaviour {
                             tptime-= getpreludetime(sp, bt)/bt;
                         }
                     }
-                    istime = true;
+                    interludeadded = true;
                 }
                 tptime += 60 / sp;
                 L.Add(tptime);
