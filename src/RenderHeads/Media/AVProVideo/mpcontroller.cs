@@ -143,7 +143,7 @@ namespace RenderHeads.Media.AVProVideo
             {
                 duration = mp.Info.GetDurationMs();
                 time = mp.Control.GetCurrentTimeMs();
-                s1.value = (float)time / duration;
+                s1.value = time / duration;
             }
             else
             {
