@@ -82,8 +82,7 @@ public class qupuitemMgr : MonoBehaviour
 		// index for index with playinfolist.
 		for (int i = 0; i < playinfolist.Length; i++) {
 			if (playinfolist [i] == "null") {
-				GameObject emptygb = new GameObject ();
-				gblist.Add (emptygb);
+				gblist.Add (new GameObject ());
 			}
 else{
 				qpsd msg = JsonUtility.FromJson<qpsd> (playinfolist [i]);
@@ -147,8 +146,7 @@ else{
         if (type == 0)
         {
             go.GetComponent<Transform>().localPosition = new Vector3(0, 0, 0);
-            Sprite tpsp = Sprite.Create(tx as Texture2D, new Rect(0, 0, tx.width, tx.height), new Vector2(0, 0));
-            go.GetComponent<Image>().sprite = tpsp;
+            go.GetComponent<Image>().sprite = Sprite.Create(tx as Texture2D, new Rect(0, 0, tx.width, tx.height), new Vector2(0, 0));
             qplist.Add(go);
         }
         else if (type == 2)
@@ -318,8 +316,7 @@ else{
             blebackstrlist.Add(msg.blebackvalue[0]);
             // Scrolls the view to the page that holds this note.
             cc.nextchild(msg.hvalue - 1);
-            string s = msg.blesendvalue;
-            StartCoroutine(sendblueth(s));
+            StartCoroutine(sendblueth(msg.blesendvalue));
             tpindeximg = gblist[qpindex];
             strlist = msg.blebackvalue;
 
@@ -362,8 +359,7 @@ else{
                 }
                 else
                 {
-                    string[] arr1 = blebackstrlist.ToArray();
-                    if (compareArr(arr1, strlist))
+                    if (compareArr(blebackstrlist.ToArray(), strlist))
                     {
                         tpsp = splist[1];
                     }
@@ -391,9 +387,7 @@ else{
     {
         var join = from a in arr1 join b in arr2 on a equals b select a;
 
-        var b3 = arr1.Length == arr2.Length && join.Count() == arr1.Length;
-
-        return b3;
+        return arr1.Length == arr2.Length && join.Count() == arr1.Length;
     }
 
     static float getpreludetime(float sp)
