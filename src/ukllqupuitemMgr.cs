@@ -165,8 +165,7 @@ public class ukllqupuitemMgr : MonoBehaviour
         if (type == 0)
         {
             temp.GetComponent<Transform>().localPosition = new Vector3(0, 0, 0);
-            Sprite sp = Sprite.Create(tx as Texture2D, new Rect(0, 0, tx.width, tx.height), new Vector2(0, 0));
-            temp.GetComponent<Image>().sprite = sp;
+            temp.GetComponent<Image>().sprite = Sprite.Create(tx as Texture2D, new Rect(0, 0, tx.width, tx.height), new Vector2(0, 0));
             qplist.Add(temp);
         }
         else if (type == 2)
@@ -368,8 +367,7 @@ public class ukllqupuitemMgr : MonoBehaviour
     private static float getpreludetime(float sp)
     {
         // Converts beats per minute to seconds per beat, for example 120 gives 0.5.
-        float i = 60 / sp;
-        return i;
+        return 60 / sp;
     }
 
 }
