@@ -152,8 +152,7 @@ public class ztdhMP1 : MonoBehaviour
         {
             sstr = s.ToString();
         }
-        string timestr = mstr + ":" + sstr;
-        return timestr;
+        return mstr + ":" + sstr;
     }
     void Update()
     {
