@@ -61,8 +61,7 @@ public class AudioCountDown : RENRITIA.UILogic.UIBase
 
     void sendstart()
     {
-        CustomEventObj e = new CustomEventObj(CustomEventObj.countdown);
-        EventManager.instance.dispatchEvent(e);
+        EventManager.instance.dispatchEvent(new CustomEventObj(CustomEventObj.countdown));
         OnBtnClose();
     }
 }
