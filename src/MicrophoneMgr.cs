@@ -86,7 +86,7 @@ public class MicrophoneMgr : MonoBehaviour
     public string SaveWavFile()
     {
         string savepath;
-        byte[] re = WavUtility.FromAudioClip1(aud.clip, out savepath, true, "recordings");
+        WavUtility.FromAudioClip1(aud.clip, out savepath, true, "recordings");
         return savepath;
     }
 
@@ -143,8 +143,7 @@ public class MicrophoneMgr : MonoBehaviour
         if ((int)itemData["code"] == 0)
         {
             Debug.Log("上传成功");
-            CustomEventObj et = new CustomEventObj(CustomEventObj.updaterequest);
-            EventManager.instance.dispatchEvent(et);
+            EventManager.instance.dispatchEvent(new CustomEventObj(CustomEventObj.updaterequest));
         }
     }
 }
