@@ -10,7 +10,7 @@ public class PlatformHandler : MonoBehaviour
         // res must be a JSON object. Each key is stored as the device value and each value as its
         // name.
         JsonData jd = JsonMapper.ToObject(res);
-        var json = jd.Enumerator();
+        var json = ((System.Collections.IDictionary)jd).GetEnumerator();
         while (json.MoveNext())
         {
             // Entries are appended, so a device reported twice appears twice.
