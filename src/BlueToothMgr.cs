@@ -82,9 +82,7 @@ public class BlueToothMgr : ISingleton<BlueToothMgr>
     {
         blueToothDeviceName = new List<string>();
         blueToothDeviceValue = new List<string>();
-        AndroidJavaClass jcls = new AndroidJavaClass(className);
-
-        pluginObject = jcls.CallStatic<AndroidJavaObject>("GetInstance", "Main Camera");
+        pluginObject = new AndroidJavaClass(className).CallStatic<AndroidJavaObject>("GetInstance", "Main Camera");
     }
 
     public void ScanBlueTooth()
@@ -115,10 +113,9 @@ public class BlueToothMgr : ISingleton<BlueToothMgr>
 
     public void Lighttype(int idx)
     {
-        var bdata = "6373150";
         // The digit is appended as text, for example idx 5 gives "63731505". An idx of 10 or more
         // makes the message one character longer.
-        Light(bdata + idx);
+        Light("6373150" + idx);
     }
 
     public void DisBleDiv()

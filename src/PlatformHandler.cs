@@ -18,8 +18,7 @@ public class PlatformHandler : MonoBehaviour
             ISingleton<BlueToothMgr>.Instance.addbledevname(json.Value.ToString());
         }
         //抛出事件
-        CustomEventObj ae = new CustomEventObj(CustomEventObj.Blescancallback);
-        EventManager.instance.dispatchEvent(ae);
+        EventManager.instance.dispatchEvent(new CustomEventObj(CustomEventObj.Blescancallback));
     }
 
     public void overcallback(string res)

@@ -182,9 +182,7 @@ public class bleMgr : MonoBehaviour
     {
         
 
-        string hexString = "63 73 04 03 01 00 00 00 02 00 00 00 00 00 00 00 00 00 00 00 e0 00";
-
-        ISingleton<BlueToothMgr>.Instance.Light(hexString);
+        ISingleton<BlueToothMgr>.Instance.Light("63 73 04 03 01 00 00 00 02 00 00 00 00 00 00 00 00 00 00 00 e0 00");
 
 
     }
@@ -193,9 +191,7 @@ public class bleMgr : MonoBehaviour
 	void overflash()
 	{
 
-		string hexString = "63 73 13 55 AA";
-
-		ISingleton<BlueToothMgr>.Instance.Light(hexString);
+		ISingleton<BlueToothMgr>.Instance.Light("63 73 13 55 AA");
 
 
 	}
