@@ -8,8 +8,7 @@ public class keyplayerbtn : MonoBehaviour {
     public keyplayermgr kpm;
     Text t;
 	void Start () {
-        Button btn = this.GetComponent<Button>();
-        btn.onClick.AddListener(OnClick);
+        this.GetComponent<Button>().onClick.AddListener(OnClick);
         // The label is read on each click, so case changes from swapzm are applied.
         t = this.gameObject.transform.Find("Text").GetComponent<Text>();
 
