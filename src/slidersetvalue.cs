@@ -7,14 +7,14 @@ public class slidersetvalue : MonoBehaviour
 {
 
     bool kg;
-    float speed;
+    float progress;
 
 
     void OnEnable()
     {
         this.gameObject.GetComponent<Slider>().value = 0;
         // Starts at 0.4, so the visible fill begins partway.
-        speed = 0.4f;
+        progress = 0.4f;
         kg = true;
     }
 
@@ -23,14 +23,14 @@ public class slidersetvalue : MonoBehaviour
 
         if (kg)
         {
-            speed += Time.deltaTime;
-            if (speed > 1)
+            progress += Time.deltaTime;
+            if (progress > 1)
             {
                 this.gameObject.SetActive(false);
             }
             else
             {
-                this.gameObject.GetComponent<Slider>().value = speed;
+                this.gameObject.GetComponent<Slider>().value = progress;
 
             }
         }
