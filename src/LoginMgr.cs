@@ -108,8 +108,7 @@ public class LoginMgr : MonoBehaviour
 
     void Wati()
     {
-        CustomEventObj e = new CustomEventObj(CustomEventObj.LoginUserList);
-        EventManager.instance.dispatchEvent(e);
+        EventManager.instance.dispatchEvent(new CustomEventObj(CustomEventObj.LoginUserList));
     }
 
 }
