@@ -324,9 +324,9 @@ public class FZGplaygamemgr : MonoBehaviour {
             }
         }
         // The 0.2 second delay sends swappic after this method's own image changes.
-        StartCoroutine(WaitAndPrint(0.2f, text));
+        StartCoroutine(WaitAndSwapPic(0.2f, text));
     }
-    IEnumerator WaitAndPrint(float waitTime, string text1)
+    IEnumerator WaitAndSwapPic(float waitTime, string text1)
     {
         yield return new WaitForSeconds(waitTime);
         BroadcastMessage("swappic", text1);

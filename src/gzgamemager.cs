@@ -560,10 +560,10 @@ public class gzgamemager : MonoBehaviour
             }
         }
         // Repeats the swappic broadcast 0.2 s later with the same label.
-        StartCoroutine(WaitAndPrint(0.2f, text));
+        StartCoroutine(WaitAndSwapPic(0.2f, text));
     }
 
-    IEnumerator WaitAndPrint(float waitTime, string text1)
+    IEnumerator WaitAndSwapPic(float waitTime, string text1)
     {
         yield return new WaitForSeconds(waitTime);
         BroadcastMessage("swappic", (text1));

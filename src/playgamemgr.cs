@@ -362,11 +362,11 @@ public class playgamemgr : MonoBehaviour
         }
 
         // The highlight is delayed, which lets it run after the clicked button's own handling.
-        StartCoroutine(WaitAndPrint(0.2f, text));
+        StartCoroutine(WaitAndSwapPic(0.2f, text));
 
     }
 
-    IEnumerator WaitAndPrint(float waitTime, string text1)
+    IEnumerator WaitAndSwapPic(float waitTime, string text1)
     {
         yield return new WaitForSeconds(waitTime);
 

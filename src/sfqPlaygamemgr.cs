@@ -177,7 +177,7 @@ public class sfqPlaygamemgr : MonoBehaviour
             }
         }
         // The big picture is swapped 0.2 s later, after the selection is applied.
-        StartCoroutine(WaitAndPrint(0.2F, text));              //更换主题课成功 切换主题课图片
+        StartCoroutine(WaitAndSwapPic(0.2F, text));              //更换主题课成功 切换主题课图片
     }
     //玩法界面切换过程
     public void reset()
@@ -193,7 +193,7 @@ public class sfqPlaygamemgr : MonoBehaviour
     /// <param name="waitTime">等待0.2秒</param>
     /// <param name="text1">传入当前选择主题课名称</param>
     /// <returns></returns>
-    IEnumerator WaitAndPrint(float waitTime, string text1)
+    IEnumerator WaitAndSwapPic(float waitTime, string text1)
     {
         yield return new WaitForSeconds(waitTime);
         BroadcastMessage("swappic", text1);
