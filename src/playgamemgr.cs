@@ -328,10 +328,9 @@ public class playgamemgr : MonoBehaviour
     //开心一刻按钮处理
     public void fxhjbtnchang(string text, string btnname)
     {
-        string[] list = SyllabusBtnList;
-        for (int i = 0; i < list.Length; i++)
+        for (int i = 0; i < SyllabusBtnList.Length; i++)
         {
-            if (list[i] == text)
+            if (SyllabusBtnList[i] == text)
             {
                 Debug.Log(i);
                 // The texture list is parallel to SyllabusBtnList and is matched by label text.
